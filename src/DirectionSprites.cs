@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class DirectionSprites
+{
+    public List<Sprite> sprites;
+}
