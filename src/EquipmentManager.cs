@@ -613,7 +613,7 @@ public class EquipmentManager : MonoBehaviour
             return;
         }
 
-        PSkillData psd = Resources.Load<PlayerPassiveSkill>("PSkills").skillList[psi.skillIndex];
+        PassiveSkillData psd = Resources.Load<PlayerPassiveSkill>("PSkills").skillList[psi.skillIndex];
 
         // Example: 10 + 2 + 3 at level 3 gives 15 * 2 = 30 coins.
         int price = (int)((10 + _psid.ATK_Plus + _psid.DEF_Plus)*(0.5f + psi.level*0.5f));

@@ -22,9 +22,17 @@ public class ActiveSkillData {
     public Vector2 objAmountRange;
     public bool isUsingParent;
     public GameObject ParentObj;
-    public AngleMode angleMode;
+    public BulletAngleMode angleMode;
     public int angle;
     public float coolTime;
     public Sprite SkillIcon;
     public AudioClip clip;
+
+    public enum BulletAngleMode
+    {
+        DirectionParent,
+        FixedAngle,
+        FixedRange,
+        RandomShot
+    }
 }

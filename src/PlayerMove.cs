@@ -22,6 +22,18 @@ public class PlayerMove : MonoBehaviour
 
     public int motionState;
 
+    /// <summary>The motionState of spinning and charging, when time slows.</summary>
+    public static class MotionState
+    {
+        public const int Slow = 0;
+    }
+
+    /// <summary>The motionState of the dash.</summary>
+    public static class DashState
+    {
+        public const int burst = 2;
+    }
+
     public Color[] chargeTrailColor;
 
     private GameObject parent;

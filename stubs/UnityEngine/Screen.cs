@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Screen (Unity engine): a phone screen in portrait.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static bool fullScreen { get; set; } = true;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset()
+        {
+            SetResolution(1080, 1920, true);
+        }
+    }
+}
