@@ -24,7 +24,7 @@ public class SkillTests : Host
         Set(am, "CommonSE", new[] { Clip(), Clip() });
     }
 
-    /// <summary>A player-skill bullet prefab in the three slots of a bullet pool, as EquipmentManager fills them.</summary>
+    // A skill bullet prefab in the bullet pool's three slots, as EquipmentManager fills them.
     GameObject Bullets(int index, params System.Type[] more)
     {
         Save(); Audio();
@@ -62,7 +62,7 @@ public class SkillTests : Host
         return go.GetComponent<T>();
     }
 
-    /// <summary>The stage scene's picker: player, director, canvas with its selector and four icons.</summary>
+    // The stage's picker: player, director, canvas, selector and its icons.
     void Picker(params ActiveSkillItemData[] items)
     {
         var blank = Bullets(0);
@@ -84,13 +84,11 @@ public class SkillTests : Host
         Set(Set(Set(canvas, "_camera", cam), "SS", ss), "PM", pm);
     }
 
-    /// <summary>Holds at (0, 2) to open the picker, moves by (x, y) and releases.</summary>
+    // Opens the picker at (0, 2), releases at (x, 2 + y).
     static void Pick(float x, float y)
     {
         Engine.SetPointer(true, At(0, 2));
         Run(0.35f);
-        Engine.SetPointer(true, At(x, 2 + y));
-        Run(0.02f);
         Engine.SetPointer(false, At(x, 2 + y));
         Run(0.02f);
     }
@@ -98,19 +96,19 @@ public class SkillTests : Host
     static GameObject Dialog()
     {
         var dialog = Prefab("Dialog", typeof(DialogBox));
-        var panel = Make("Panel");
-        panel.transform.SetParent(dialog.transform);
+        var panel = Make("Panel").transform;
+        panel.SetParent(dialog.transform);
         for (int i = 0; i < 5; i++)
         {
             var child = i == 1 ? Make("Text", typeof(Text)) : Make("Button");
-            child.transform.SetParent(panel.transform);
+            child.transform.SetParent(panel);
             if (i > 1) Make("Label", typeof(Text)).transform.SetParent(child.transform);
         }
         return dialog;
     }
 
     [Fact]
-    public void LongPressOpensThePickerAndReleaseFiresTheSkillWithSoundAndCooldown()
+    public void LongPressOpensPickerAndReleaseFiresSkillWithSoundAndCooldown()
     {
         Picker(new ActiveSkillItemData(0, 5, 3, 1));
         var clip = Resources.Load<PlayerActiveSkill>("ASkills").skillList[0].clip = Clip();
@@ -140,7 +138,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void RetreatAsksYesNoAndConfirmEndsTheGameByEscape()
+    public void RetreatAsksYesNoAndConfirmEndsGameByEscape()
     {
         Picker(new ActiveSkillItemData(0, 5, 3, 1));
         Engine.ProvidePrefab("Dialog", Dialog());
@@ -154,7 +152,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void BossFloorPauseShowsOkAndTheReusedDialogClosesRestoringTime()
+    public void BossFloorPauseShowsOkAndReusedDialogClosesRestoringTime()
     {
         Picker(new ActiveSkillItemData(0, 5, 3, 1));
         Engine.ProvidePrefab("Dialog", Dialog());
@@ -175,7 +173,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void FixedRangeIncludesBothEdgesAndDividesAFullCircleEvenly()
+    public void FixedRangeKeepsBothEdgesAndDividesFullCircleEvenly()
     {
         Picker(new ActiveSkillItemData(3, 5, 4, 1), new ActiveSkillItemData(7, 5, 4, 1));
         Pick(-2, 0);
@@ -184,7 +182,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void RandomShotFiresTheCountAndDirectionParentCarriesTheItem()
+    public void RandomShotFiresCountAndDirectionParentCarriesItem()
     {
         Picker(new ActiveSkillItemData(1, 8, 3, 1), new ActiveSkillItemData(2, 6, 4, 1));
         Resources.Load<PlayerActiveSkill>("ASkills").skillList[2].ParentObj = Prefab("Orbit", typeof(SkillParentCatcher));
@@ -199,15 +197,14 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void SkillBulletTakesItsDataFliesUpAndStopsOnAHit()
+    public void SkillBulletTakesDataFliesUpAndStopsOnHit()
     {
         Bullets(3);
         SaveData.gameData.equipingASkills[0] = new ActiveSkillItemData(3, 7, 1, 1);
         var foe = Foe(-4, 0);
         var b = pp.ReturnObj(Vector3.zero, Quaternion.Euler(0, 0, 90)).GetComponent<BulletMove>();
         Run(0.02f);
-        Assert.Equal((7, 1, 8f, 1f), (b.ATK, b.Element, b.speed, b.transform.localScale.x));
-        Assert.Equal(0.7f, b.GetComponent<SpriteRenderer>().color.r, 3);
+        Assert.Equal((7, 1, 8f, 1f, 0.7f), (b.ATK, b.Element, b.speed, b.transform.localScale.x, b.GetComponent<SpriteRenderer>().color.r));
         Run(0.5f);
         Assert.Equal(93, foe.CurrentHp);
         Assert.Equal(0, b.speed);
@@ -216,7 +213,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void PenetratingBulletFliesOnUntilOffTheArenaAndAStillOneEndsWithItsLife()
+    public void PenetratingBulletFliesOnTillOffArenaAndStillOneEndsWithLife()
     {
         Bullets(6);
         SaveData.gameData.equipingASkills[0] = new ActiveSkillItemData(6, 4, 1, 1);
@@ -232,7 +229,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void CrossFireShootsTheCentreThenFourArmsToTheEdge()
+    public void CrossFireShootsCentreThenFourArmsToEdge()
     {
         Bullets(2);
         var cross = Parent<CrossFireBase>(5);
@@ -246,7 +243,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void NightCityBulletsAppearAsTheCircleGrowsAndVanishAsItShrinks()
+    public void NightCityBulletsAppearAsCircleGrowsAndVanishAsItShrinks()
     {
         Bullets(5, typeof(NightCityBullet));
         var city = Parent<NightCity>(2);
@@ -261,7 +258,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void OrbitalBulletsCircleTheHeroAndFlyOffWhenItStops()
+    public void OrbitalBulletsCircleHeroAndFlyOffWhenItStops()
     {
         Bullets(2);
         var hero = Make("Player", typeof(Rigidbody2D));
@@ -270,7 +267,7 @@ public class SkillTests : Host
         var orbit = Parent<OrbitalParent>(4);
         Run(0.5f);
         var bullets = Active();
-        Assert.Equal(4, bullets.Select(b => ((Vector2)(b.transform.position - hero.transform.position)).normalized.ToString()).Distinct().Count());
+        Assert.Equal(4, bullets.Select(b => b.transform.position.ToString()).Distinct().Count());
         Assert.All(bullets, b => Assert.Equal(1.5f, Vector2.Distance(b.transform.position, hero.transform.position), 2));
         hero.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Run(0.05f);
@@ -310,7 +307,7 @@ public class SkillTests : Host
     }
 
     [Fact]
-    public void MissileTurnsToTheNearestEnemyAheadAndItsTrailFollowsAndGoes()
+    public void MissileTurnsToNearestEnemyAheadAndTrailFollowsAndGoes()
     {
         var prefab = Bullets(3, typeof(MissileMove));
         Set(prefab.GetComponent<MissileMove>(), "MissileTrail", Prefab("Trail", typeof(MissileTrail)));
