@@ -146,6 +146,127 @@ public class BossTests : Host
         Assert.Equal(4, Shots(0).Length);
     }
 
+    [Fact]
+    public void SisterChargesThenThrowsThreeBubbleRingsTheMiddleOneTurningBack()
+    {
+        var boss = Boss(Scene(null, null, typeof(TestRotate)), 1, typeof(DirectionSprite), typeof(Sister));
+        var sister = boss.GetComponent<Sister>();
+        var grid = Make("Grid", typeof(Grid));
+        Make("Field").transform.SetParent(grid.transform);
+        Make("Field").transform.SetParent(grid.transform);
+        var sprites = new[] { new Sprite(), new Sprite(), new Sprite() };
+        Set(sister, "SubSR", boss.transform.GetChild(0).GetComponent<SpriteRenderer>());
+        Set(sister, "sprites", sprites);
+        Set(sister, "subModule", boss.GetComponent<ParticleSystem>());
+        Set(sister, "TrunTable", Make("Table").transform);
+        Set(sister, "ElementShield", Off("Shield"));
+        Set(sister, "attacks", new[] { 0, 9, 0, 0, 0 });
+        Set(sister, "bubbleAmount", new[] { 4, 4 });
+        sister.clips = clips;
+        sister.ColorTime = 1;
+        boss.SetActive(true);
+
+        RunUntil(() => se.clip == clips[0], 14);
+        Assert.Empty(Shots(2));
+        RunUntil(() => Shots(2).Length == 12, 5);
+        Assert.Equal(4, Shots(2).Count(b => b.GetComponent<TestRotate>().speed == -0.4f));
+        Assert.Equal(3, se.Played.Count(c => c == clips[3]));
+        boss.GetComponent<BossBasic>().OnDamaged(0);
+    }
+
+    [Fact]
+    public void TRexFiresThreeVolleysOfFiveSixAndSevenShots()
+    {
+        var pp = Scene(null, null);
+        Make("Flag").tag = "Flag";
+        Make("Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
+        var boss = Boss(pp, 6, typeof(TRex));
+        var trex = boss.GetComponent<TRex>();
+        Set(trex, "mat", new Material((Shader)null));
+        Set(trex, "HeadSprites", new[] { new Sprite(), new Sprite() });
+        Set(trex, "EyeSprites", new[] { new Sprite(), new Sprite() });
+        Set(trex, "attacks", new[] { 0, 0, 9, 0, 0 });
+        trex.clips = clips;
+        boss.SetActive(true);
+
+        int[] volleys = new int[3];
+        for (int v = 0; v < 3; v++)
+        {
+            RunUntil(() => Shots(0).Length > (v == 0 ? 0 : volleys[v - 1]), 10);
+            volleys[v] = Shots(0).Length;
+        }
+        Assert.Equal(new[] { 5, 11, 18 }, volleys);
+        Assert.Equal(3, se.Played.Count(c => c == clips[2]));
+    }
+
+    (EventMethodCaller, Flowchart) Events()
+    {
+        Scene();
+        var ev = Make("Event");
+        ev.tag = "Event";
+        var fc = Make("Flow", typeof(Flowchart), typeof(EventMethodCaller));
+        fc.transform.SetParent(ev.transform);
+        return (fc.GetComponent<EventMethodCaller>(), fc.GetComponent<Flowchart>());
+    }
+
+    [Fact]
+    public void BossEventsActivateTheBossAndTheKillRunsItsBlockWhichEndsTheGame()
+    {
+        var (ev, fc) = Events();
+        StageSetter.StageNumber = 1;
+        var boss = Boss(GameObject.Find("Pools").GetComponent<PoolParent>(), 0);
+        boss.SetActive(true);
+        boss.GetComponent<BossBasic>().enabled = false;
+        pm.canMove = false;
+        ev.OnEndEncountingBossEvent();
+        Assert.True(boss.GetComponent<BossBasic>().enabled);
+        Assert.True(pm.canMove);
+        ev.AppearAnimation();
+        Assert.True(boss.GetComponent<Animator>().GetBool("Appear"));
+
+        var sm = Add<StageManager>();
+        var mat = new Material((Shader)null);
+        Set(sm, "PPs", Enumerable.Range(0, 3).Select(i => Add<PoolParent>()).ToArray());
+        Set(Set(Set(sm, "PM", pm), "material", mat), "FloorText", Add<Text>());
+        Set(Set(Set(pm, "animator", pm.gameObject.AddComponent<Animator>()), "BC2", pm.gameObject.AddComponent<BoxCollider2D>()), "rb2", pm.gameObject.AddComponent<Rigidbody2D>());
+        var block = new UnityEvent();
+        block.AddListener(ev.OnKilledBoss);
+        fc.Blocks["KilledForest1Boss"] = block;
+        Run(0.1f);
+        sm.OnKilledAllEnemy(true);
+        Assert.Equal(0.2f, Time.timeScale);
+        Run(3);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0f, StageManager.timeScale);
+        Assert.False(pm.canMove);
+    }
+
+    [Fact]
+    public void StoryProgressGoesToTheFlowchartAndSavesForwardOnly()
+    {
+        var (ev, fc) = Events();
+        ev.SetStoryProgressByFlow(3);
+        EventMethodCaller.SetStoryProgress(2);
+        ev.AssignStoryProgress();
+        Assert.Equal(3, fc.GetIntegerVariable("StoryProgress"));
+        Assert.Equal(3, JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(SaveFolder, "Savedata.json"))).StoryProgress);
+    }
+
+    [Fact]
+    public void SkippingIsOfferedOnClearedStagesAndOnReachedFloorsOnlyForStartEvents()
+    {
+        var (ev, fc) = Events();
+        StageSetter.StageNumber = 1;
+        SaveData.gameData.StageProgress = new Vector2Int(1, 0);
+        ev.CheckSkipping(true);
+        Assert.True(fc.GetBooleanVariable("Skip"));
+        ev.CheckSkipping(false);
+        Assert.False(fc.GetBooleanVariable("Skip"));
+        SaveData.gameData.StageProgress = new Vector2Int(2, 0);
+        ev.CheckSkipping(false);
+        Assert.True(fc.GetBooleanVariable("Skip"));
+    }
+
     static DirectionSprites[] Engine_Sprites(GameObject boss) =>
         (DirectionSprites[])typeof(DirectionSprite).GetField("sprites", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(boss.GetComponent<DirectionSprite>());
 }
