@@ -18,6 +18,7 @@ public class StageTests : Host
     GameObject Navi;
     Text Floors;
     Image Piece;
+    Image Cover;
     Material Mat = new Material((Shader)null);
 
     static T On<T>(GameObject go, params object[] f) where T : Component
@@ -53,15 +54,15 @@ public class StageTests : Host
         Hero = Make("Hero", typeof(CircleCollider2D));
         Hero.tag = "Player";
         On<EarnedCoinCountor>(Hero, "text", T());
-        PM = On<PlayerMove>(Child(Hero, "Move"), "PC", New<ParryCircle>(), "SwordObj", Make("Sword"));
+        var m = Child(Hero, "Move", typeof(Animator), typeof(Rigidbody2D));
+        PM = On<PlayerMove>(m, "PC", New<ParryCircle>(), "SwordObj", m, "animator", m.GetComponent<Animator>(), "rb2", m.GetComponent<Rigidbody2D>(), "BC2", Hero.AddComponent<BoxCollider2D>());
         var go = new GameObject("Coins") { tag = "CoinPool" };
         go.SetActive(false);
         var coins = new[] { 1, 5, 10, 50, 100 }.Select(a =>
         {
-            var p = Prefab("Coin", typeof(CircleCollider2D), typeof(Coin), typeof(CatchPlayer), typeof(DropThingMove));
-            p.GetComponent<Coin>().amount = a;
-            p.GetComponent<DropThingMove>().maxSpeed = 20;
-            Set(p.GetComponent<DropThingMove>(), "CC2", p.GetComponent<CircleCollider2D>());
+            var p = Prefab("Coin", typeof(CatchPlayer));
+            p.AddComponent<Coin>().amount = a;
+            Set(p.AddComponent<DropThingMove>(), "CC2", p.AddComponent<CircleCollider2D>()).maxSpeed = 20;
             return p;
         }).ToArray();
         Set(go.AddComponent<PoolParent>(), "poolObj", coins).poolAmount = 5;
@@ -94,24 +95,34 @@ public class StageTests : Host
         var pps = new[] { New<PoolParent>(), New<PoolParent>(), New<PoolParent>() };
         SM = On<StageManager>(Make("Stage"), "PPs", pps, "SME", sme, "PM", PM, "EM", EM, "FloorText", Floors = T(), "material", Mat);
         WP = On<WarpPoint>(Make("Warp", typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(ParticleSystem)), "SM", SM, "SME", sme,
-            "coverimage", Make("Cover", typeof(Image)).GetComponent<Image>(), "isTutorial", stage == 0);
+            "coverimage", Cover = Make("Cover", typeof(Image)).GetComponent<Image>(), "isTutorial", stage == 0);
         Navi = Make("Navi", typeof(SpriteRenderer));
         On<WarpNavi>(Navi, "WarpPoint", WP.transform).gameObject.SetActive(false);
         var time = new GameObject("Time");
         time.SetActive(false);
         Set(time.AddComponent<PlayerTime>(), "WarpNavi", Navi);
-        var bonus = Make("Bonus", typeof(RectTransform));
-        Piece = Child(bonus, "L", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-        Child(bonus, "R", typeof(RectTransform), typeof(Image));
         var go = new GameObject("Enemies");
         go.SetActive(false);
         Set(go.AddComponent<PoolParent>(), "poolObj", new[] { Prefab("Pellet") });
         go.AddComponent<EnemyBulletPool>();
-        EE = On<EnemyManager>(go, "SkillItem", Prefab("Item", typeof(CatchPlayer)), "DBT", bonus.AddComponent<DestroyedBonusText>(),
+        EE = On<EnemyManager>(go, "SkillItem", Prefab("Item", typeof(CatchPlayer)), "DBT", Bonus(),
             "player", time.GetComponent<PlayerTime>(), "WP", WP, "EM", EM, "SM", SM, "CP", CP, "range", new Vector2(10, 10));
         SM.unityEvent.AddListener(EE.OnStageStart);
         SM.unityEvent.AddListener(WP.OnStageStart);
         Run(0.05f);
+    }
+
+    DestroyedBonusText Bonus()
+    {
+        var bonus = Make("Bonus", typeof(RectTransform));
+        Piece = Child(bonus, "L", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+        Child(bonus, "R", typeof(RectTransform), typeof(Image));
+        return bonus.AddComponent<DestroyedBonusText>();
+    }
+
+    static TutorialTextBox Box(Text text)
+    {
+        return On<TutorialTextBox>(Make("Box", typeof(RectTransform), typeof(Image)), "textBox", text, "Color", Color.white);
     }
 
     void KillAll()
@@ -199,5 +210,136 @@ public class StageTests : Host
         Assert.True(Navi.activeSelf);
         Assert.Equal(0, StageManager.timeScale);
         Assert.Equal(1, Piece.color.a);
+    }
+
+    [Fact]
+    public void StandingInTheWarpForASecondMovesTheFloorAndTheArrowPointsAway()
+    {
+        Floor(1);
+        Assert.Equal(new Vector2(9, 9), Vector2.Scale(WP.transform.position, WP.transform.position) / 9);
+        KillAll();
+        Navi.GetComponent<WarpNavi>().UpdateMethod();
+        var w = WP.transform.position;
+        Assert.Equal(1, Mathf.Cos((Mathf.Atan2(-w.y, -w.x) * Mathf.Rad2Deg + 45 - Navi.transform.eulerAngles.z) * Mathf.Deg2Rad), 3);
+        Hero.transform.position = WP.transform.position;
+        Run(0.5f);
+        Hero.transform.position = Vector3.one * 30;
+        Run(0.1f);
+        Hero.transform.position = WP.transform.position;
+        Run(0.9f);
+        Assert.Equal(1, StageManager.FloorNumber);
+        Run(1.2f);
+        Assert.Equal(2, StageManager.FloorNumber);
+    }
+
+    [Fact]
+    public void WarpIsDimPastTheSavedProgressAndFrozenWhileEquipmentIsOpen()
+    {
+        Floor(1);
+        SaveData.gameData.StageProgress = new Vector2Int(1, 0);
+        WP.OnStageStart();
+        Assert.False(WP.GetComponent<BoxCollider2D>().enabled);
+        Assert.Equal(0.2f, WP.GetComponent<SpriteRenderer>().color.r, 3);
+        KillAll();
+        EM.OnButton(false);
+        Hero.transform.position = WP.transform.position;
+        Run(3f);
+        Assert.Equal(1, StageManager.FloorNumber);
+    }
+
+    [Fact]
+    public void TutorialWarpFadesTheCoverSetsProgressAndGoesToTitle()
+    {
+        Floor(0);
+        KillAll();
+        Assert.Equal(Active<Coin>(), Active<CatchPlayer>());
+        Hero.transform.position = WP.transform.position;
+        Run(0.5f);
+        Assert.InRange(Cover.color.a, 0.4f, 0.6f);
+        Run(1.1f);
+        Assert.Equal((new Vector2Int(1, 0), 2), (SaveData.gameData.StageProgress, SaveData.gameData.StoryProgress));
+        Assert.Contains("Title", Engine.LoadedScenes);
+    }
+
+    [Fact]
+    public void LastFloorKillStartsTheBossEffectInsteadOfTheBonus()
+    {
+        Floor(1);
+        bool ran = false;
+        FC.Blocks["KilledForest1Boss"] = new UnityEvent();
+        FC.Blocks["KilledForest1Boss"].AddListener(() => ran = true);
+        StageManager.remainedFloor = 1;
+        KillAll();
+        Assert.Equal((0.2f, 0f), (Time.timeScale, Piece.color.a));
+        Run(2.6f);
+        Assert.True(ran && !PM.canMove && Time.timeScale == 1);
+    }
+
+    [Fact]
+    public void TutorialTipsShowInTurnStoreTheStepAndEnd()
+    {
+        Floor(0);
+        var text = T();
+        var tips = On<StageTutorial>(Make("Tips"), "TTB", Box(text), "EE", EE, "SM", SM, "Texts", new[] { "a", "b", "c", "d" });
+        Run(0.05f);
+        Assert.Equal(("a", 1), (text.text, SaveData.gameData.StageTutorial));
+        KillAll();
+        Run(9.8f);
+        Assert.Equal("a", text.text);
+        Run(0.3f);
+        Assert.Equal("b", text.text);
+        SM.Initialize();
+        Assert.Equal("c", text.text);
+        Run(10.2f);
+        Assert.Equal("c", text.text);
+        KillAll();
+        Run(0.05f);
+        Assert.Equal(("d", 4), (text.text, SaveData.gameData.StageTutorial));
+        SM.Initialize();
+        Run(0.05f);
+        Assert.True(tips == null);
+    }
+
+    [Fact]
+    public void TutorialTriggerShowsItsTextWhileTheHeroIsInside()
+    {
+        Coins();
+        var text = T();
+        var box = Box(text);
+        On<TutorialTextSetter>(Make("Tip", typeof(BoxCollider2D)), "TTB", box, "text", "Spin");
+        Run(1.1f);
+        Assert.Equal(("Spin", 1f), (text.text, box.transform.localScale.y));
+        Hero.transform.position = Vector3.one * 30;
+        Run(1.1f);
+        Assert.Equal(0, box.transform.localScale.y);
+    }
+
+    [Fact]
+    public void DroppedCoinsScatterThenHomeOnTheHeroAndAddUp()
+    {
+        Coins();
+        Run(0.02f);
+        CP.DropCoin(115, new Vector3(4, 0, 0));
+        Assert.Equal(8, Active<Coin>());
+        Run(0.25f);
+        Assert.Equal(0, Hero.GetComponent<EarnedCoinCountor>().earnedCoin);
+        Run(3f);
+        Assert.Equal(138, Hero.GetComponent<EarnedCoinCountor>().earnedCoin);
+        Assert.Equal(0, Active<Coin>());
+    }
+
+    [Fact]
+    public void BonusTextStaysHiddenUntilAFloorIsClearedThenSplitsAndFades()
+    {
+        Audio();
+        var bonus = Bonus();
+        Run(0.05f);
+        Assert.Equal(0, Piece.color.a);
+        bonus.OnDestroyedAllEnemies();
+        Assert.Equal(1, Piece.color.a);
+        Run(1f);
+        Assert.True(Piece.transform.position.x > 0.2f);
+        Run(1.2f);
+        Assert.Equal(0, Piece.color.a);
     }
 }
