@@ -75,7 +75,7 @@ public class StageTests : Host
         StageSetter.StageNumber = stage;
         Resources.Load<StageInfos>("StageInfos").infos[stage].map = Prefab("Map");
         New<StageSetter>();
-        foreach (var d in Resources.Load<EnemyData>("EnemyData").EnemyList) d.obj = Prefab("Foe", typeof(Enemy), typeof(NormalEnemyAttack));
+        foreach (var d in Resources.Load<EnemyData>("EnemyData").EnemyList) d.obj = Prefab("Foe", typeof(Animator), typeof(Enemy), typeof(NormalEnemyAttack));
         foreach (var b in Resources.Load<EnemyBulletData>("EnemyBulletData").Bullets) b.bulletObj = Prefab("Shot");
         var slots = Enumerable.Range(0, 4).Select(i =>
         {
