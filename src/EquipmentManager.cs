@@ -275,6 +275,7 @@ public class EquipmentManager : MonoBehaviour
                 if (exchage_pattern1_SelectedDSkill)
                 {
                     selectedDskill = -1;
+                    SetSelectedEskill(-1);
 
                     foreach(SkillSlot n in DSSs){
                         n.OnOthersClick();
@@ -285,6 +286,7 @@ public class EquipmentManager : MonoBehaviour
                 else
                 {
                     SetSelectedEskill(-1);
+                    selectedDskill = -1;
 
                     foreach(SkillSlot n in ESSs){
                         n.OnOthersClick();
