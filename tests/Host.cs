@@ -44,7 +44,11 @@ public abstract class Host : IDisposable
 
     static object Copy(object value)
     {
-        return value is Array array ? array.Clone() : value;
+        if (value is Array array)
+        {
+            return array.Clone();
+        }
+        return value is System.Collections.IDictionary || value is System.Collections.IList ? Activator.CreateInstance(value.GetType(), value) : value;
     }
 
     /// <summary>A new active object with the given components.</summary>
@@ -63,8 +67,12 @@ public abstract class Host : IDisposable
     {
         var holder = new GameObject("Prefabs");
         holder.SetActive(false);
-        var prefab = new GameObject(name, components);
+        var prefab = new GameObject(name);
         prefab.transform.SetParent(holder.transform);
+        foreach (Type component in components)
+        {
+            prefab.AddComponent(component);
+        }
         return prefab;
     }
 
