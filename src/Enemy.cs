@@ -79,7 +79,7 @@ public class Enemy : MonoBehaviour
         // which counts as parried and leaves HP unchanged.
         int dam = (int)(attack * elementMag);
 
-        if (dam <= 0) EE.ParriedSE();
+        if (dam == 0) EE.ParriedSE();
         else
         {
             CurrentHp -= dam;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class FreeFall : MonoBehaviour
 {
     public float accel = 1;
-    float distance = 10;
+    [SerializeField] float distance = 10;
     float speed = 0;
     /// <summary>
     /// Stays idle until distance is set below 10. Then it falls faster each frame until the total

@@ -14,6 +14,9 @@ namespace UnityEngine
         /// <summary>Whether Play has started it (playing on awake is prefab content, not modelled).</summary>
         public bool isPlaying => m_Playing;
 
+        /// <summary>The particles emitted so far (particles are not aged here).</summary>
+        public int particleCount => m_Emitted;
+
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
