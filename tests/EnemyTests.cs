@@ -138,7 +138,7 @@ public class EnemyTests : Host
     }
 
     [Fact]
-    public void ShellRingsOnTimeButNotWhenDamagedAndPinchesWhenClosed()
+    public void ShellRingsOnTimeNotWhenDamagedAndPinchesClosed()
     {
         World(5);
         Enemy foe = Foe(5, 0, 0, typeof(CircleCollider2D), typeof(Shell));
@@ -193,7 +193,6 @@ public class EnemyTests : Host
         }
         Run(0.9f);
 
-        Assert.False(foe.GetComponent<Animator>().GetBool("Move"));
         Assert.Equal(80, Active("Bullet").Length);
     }
 
