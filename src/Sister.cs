@@ -296,7 +296,7 @@ public class Sister : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             objs[i].SetActive(false);
             // The first pass uses width 5 and the combined strike widens both fields to 10.
-            ResizeCurseField(ref _SRs[i], ref BC2s[i], ref S_modules[i], 5);
+            ResizeCurseField(ref _SRs[i], ref BC2s[i], ref S_modules[i], 10);
         }
 
         yield return oneSWait;
@@ -329,8 +329,8 @@ public class Sister : MonoBehaviour
         DS.enabled = false;
         SR.sprite = sprites[0];
 
-        ResizeCurseField(ref _SRs[0], ref BC2s[0], ref S_modules[0], 10);
-        ResizeCurseField(ref _SRs[1], ref BC2s[1], ref S_modules[1], 10);
+        ResizeCurseField(ref _SRs[0], ref BC2s[0], ref S_modules[0], 5);
+        ResizeCurseField(ref _SRs[1], ref BC2s[1], ref S_modules[1], 5);
         StartCoroutine(NextAttack(2f));
         enumerators[2] = null;
     }

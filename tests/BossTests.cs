@@ -11,6 +11,7 @@ public class BossTests : Host
 {
     AudioSource se;
     PlayerMove pm;
+    DirectionSprites[] ds = Enumerable.Range(0, 9).Select(i => new DirectionSprites { sprites = Enumerable.Range(0, 5).Select(j => new Sprite()).ToList() }).ToArray();
     AudioClip[] clips = Enumerable.Range(0, 6).Select(i => AudioClip.Create("c" + i, 1, 1, 1, false)).ToArray();
 
     /// <summary>Save, audio, the hero, the 3-bar HP gauge, and an enemy manager whose pool slots hold the prefabs (extra part or null).</summary>
@@ -27,18 +28,15 @@ public class BossTests : Host
         pm = Make("Body", typeof(PlayerMove)).GetComponent<PlayerMove>();
         pm.transform.SetParent(player.transform);
         pm.enabled = false;
-        var gauge = new GameObject("Gauge");
-        gauge.SetActive(false);
+        var gauge = Off("Gauge", typeof(BossHPGauge));
         gauge.tag = "HPGauge";
-        gauge.AddComponent<BossHPGauge>();
         for (int i = 0; i < 3; i++)
         {
             Make("Bar", typeof(Image)).transform.SetParent(gauge.transform);
         }
         gauge.SetActive(true);
-        var pools = new GameObject("Pools");
-        pools.SetActive(false);
-        var pp = pools.AddComponent<PoolParent>();
+        var pools = Off("Pools", typeof(PoolParent));
+        var pp = pools.GetComponent<PoolParent>();
         pp.poolAmount = slots.Length;
         pp.poolObj = slots.Select((t, i) => Prefab("Slot" + i, new[] { typeof(BulletMove), typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(CircleCollider2D), t }.Where(c => c != null).ToArray())).ToArray();
         Set(pools.AddComponent<EnemyManager>(), "clips", clips);
@@ -49,17 +47,16 @@ public class BossTests : Host
     /// <summary>An inactive 2-bar boss (1000 HP over {0,700,1000}) with the given parts and children.</summary>
     GameObject Boss(PoolParent pp, int children, params Type[] parts)
     {
-        var boss = new GameObject("Boss");
-        boss.SetActive(false);
+        var boss = Off("Boss", typeof(Enemy), typeof(BossBasic), typeof(SpriteRenderer), typeof(Animator), typeof(ParticleSystem));
         boss.tag = "Boss";
-        var enemy = boss.AddComponent<Enemy>();
+        var enemy = boss.GetComponent<Enemy>();
         enemy.isBoss = true;
         enemy.CurrentHp = 1000;
         enemy.EE = pp.GetComponent<EnemyManager>();
-        var bb = boss.AddComponent<BossBasic>();
+        var bb = boss.GetComponent<BossBasic>();
         bb.HPs = new[] { 0, 700, 1000 };
         bb.RemaindedBar = 2;
-        foreach (var t in new[] { typeof(SpriteRenderer), typeof(Animator), typeof(ParticleSystem) }.Concat(parts))
+        foreach (var t in parts)
         {
             boss.AddComponent(t);
         }
@@ -69,17 +66,121 @@ public class BossTests : Host
         }
         if (parts.Contains(typeof(DirectionSprite)))
         {
-            Set(boss.GetComponent<DirectionSprite>(), "sprites", Enumerable.Range(0, 9).Select(i => new DirectionSprites { sprites = Enumerable.Range(0, 5).Select(j => new Sprite()).ToList() }).ToArray());
+            Set(boss.GetComponent<DirectionSprite>(), "sprites", ds);
         }
         return boss;
     }
 
+    /// <summary>Elfko with its timing bar (bar, arrow holder, laser), aim line, turntable and light.</summary>
+    ElfkoAttack Elfko(params int[] attacks)
+    {
+        var boss = Boss(Scene(null, null, null), 4, typeof(DirectionSprite), typeof(ElfkoAttack));
+        var elfko = boss.GetComponent<ElfkoAttack>();
+        var bar = Make("Timing", typeof(BulletMove), typeof(SpriteRenderer), typeof(LaserParent));
+        for (int i = 0; i < 3; i++)
+        {
+            Make("Part").transform.SetParent(bar.transform);
+        }
+        Set(Set(Set(elfko, "WideTimingBar", bar.GetComponent<LaserParent>()), "AimLine", Off("Aim", typeof(AimLine)).GetComponent<AimLine>()), "lightObj", Make("Light").transform);
+        Set(Set(Set(elfko, "TrunTable", Add<TestRotate>("Table")), "attacks", attacks), "RapidAmount", new[] { 4, 4 });
+        Set(Set(elfko, "AsteroidAmount", new[] { 4, 4 }), "AsteroidWaitTime", new[] { 0.5f, 0.5f });
+        elfko.clips = clips;
+        boss.SetActive(true);
+        return elfko;
+    }
+
+    /// <summary>Sister with her sub sprite (child 0), element shield (child 1) and two curse fields, each with its strike.</summary>
+    Sister Sister(params int[] attacks)
+    {
+        var boss = Boss(Scene(null, null, typeof(TestRotate)), 1, typeof(DirectionSprite), typeof(Sister));
+        var sister = boss.GetComponent<Sister>();
+        var grid = Make("Grid", typeof(Grid));
+        for (int i = 0; i < 2; i++)
+        {
+            var field = Off("Field", typeof(SpriteRenderer));
+            field.transform.SetParent(grid.transform);
+            Off("Strike", typeof(ParticleSystem), typeof(BoxCollider2D)).transform.SetParent(field.transform);
+        }
+        var shield = Off("Shield", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(ElementShield));
+        shield.transform.SetParent(boss.transform);
+        var sr = shield.GetComponent<SpriteRenderer>();
+        Set(Set(shield.GetComponent<ElementShield>(), "SRs", new[] { sr, sr }), "particle", Off("Spark"));
+        Set(Set(Set(sister, "SubSR", boss.transform.GetChild(0).GetComponent<SpriteRenderer>()), "sprites", new[] { new Sprite(), new Sprite(), new Sprite() }), "subModule", boss.GetComponent<ParticleSystem>());
+        Set(Set(Set(Set(sister, "TrunTable", Make("Table").transform), "ElementShield", shield), "attacks", attacks), "bubbleAmount", new[] { 4, 4 });
+        sister.clips = clips;
+        sister.ColorTime = 1;
+        boss.SetActive(true);
+        return sister;
+    }
+
+    /// <summary>TRex with rock pool slots 1 and 3 (its IndexInFloor), the beam as child 5, laser rocks and hands.</summary>
+    TRex TRex(params int[] attacks)
+    {
+        var pp = Scene(null, typeof(Rock), null, typeof(Rock));
+        foreach (var rock in new[] { pp.poolObj[1], pp.poolObj[3] })
+        {
+            var bc = rock.GetComponent<BoxCollider2D>();
+            bc.enabled = false;
+            Set(Set(Set(rock.GetComponent<Rock>(), "BC2", bc), "SR", rock.GetComponent<SpriteRenderer>()), "trans", rock.transform).enabled = false;
+        }
+        Make("Flag").tag = "Flag";
+        Make("Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
+        var boss = Boss(pp, 6, typeof(TRex));
+        boss.GetComponent<Enemy>().IndexInFloor = 3;
+        var beam = boss.transform.GetChild(5);
+        beam.gameObject.AddComponent<BoxCollider2D>();
+        beam.gameObject.AddComponent<LaserEffect>();
+        beam.localPosition = new Vector3(0, -10);
+        beam.localScale = new Vector3(1, 5, 1);
+        beam.gameObject.SetActive(false);
+        var rocks = Prefab("Rock", typeof(SpriteRenderer), typeof(CapsuleCollider2D), typeof(ParticleSystem), typeof(Animator), typeof(TRex_LaserRock));
+        rocks.tag = "Flag";
+        var trex = boss.GetComponent<TRex>();
+        Set(Set(Set(trex, "LaserPointsRock", rocks), "Hands", new[] { Make("Hand0").transform, Make("Hand1").transform }), "Dust", Off("Dust"));
+        Set(Set(Set(trex, "HandPosi", new Vector3(2, 2.5f)), "clawTime", new[] { 2, 2 }), "mat", new Material((Shader)null));
+        Set(Set(Set(trex, "HeadSprites", new[] { new Sprite(), new Sprite() }), "EyeSprites", new[] { new Sprite(), new Sprite() }), "attacks", attacks);
+        trex.clips = clips;
+        boss.SetActive(true);
+        return trex;
+    }
+
+    /// <summary>A sword of the hero, held by an arm whose ChargeAttack keeps the given last charge level.</summary>
+    Transform Sword(int level)
+    {
+        var arm = Off("Arm", typeof(ChargeAttack));
+        Set(Set(arm.GetComponent<ChargeAttack>(), "mat", new Material((Shader)null)), "chargeColors", new Color[5]).lastChargeLevel = level;
+        arm.transform.SetParent(pm.transform.parent);
+        var sword = Make("Sword", typeof(Sword), typeof(BoxCollider2D)).transform;
+        sword.SetParent(arm.transform);
+        arm.SetActive(true);
+        return sword;
+    }
+
+    /// <summary>Moves the sword away, sets its charge level, and brings it onto the target.</summary>
+    static void Strike(Transform sword, int level, Vector3 target)
+    {
+        sword.position = Vector3.one * 50;
+        Run(0.1f);
+        sword.parent.GetComponent<ChargeAttack>().lastChargeLevel = level;
+        sword.position = target;
+        Run(0.1f);
+    }
+
     static BulletMove[] Shots(int slot) => UnityEngine.Object.FindObjectsOfType<BulletMove>().Where(b => b.gameObject.activeSelf && b.name == "Slot" + slot + "(Clone)").ToArray();
 
+    static TRex_LaserRock[] Rocks() => UnityEngine.Object.FindObjectsOfType<TRex_LaserRock>();
+
+    static int Count(AudioSource se, AudioClip clip) => se.Played.Count(c => c == clip);
+
+    /// <summary>An inactive object: its parts wake when it is first activated.</summary>
     static GameObject Off(string name, params Type[] parts)
     {
-        var obj = Make(name, parts);
+        var obj = new GameObject(name);
         obj.SetActive(false);
+        foreach (var t in parts)
+        {
+            obj.AddComponent(t);
+        }
         return obj;
     }
 
@@ -116,87 +217,214 @@ public class BossTests : Host
     [Fact]
     public void ElfkoRingsBulletsOnTheTurntableFiresThemOneByOneAndDyingLeavesTheFinalSprite()
     {
-        var boss = Boss(Scene(null, null, null), 4, typeof(DirectionSprite), typeof(ElfkoAttack));
-        var elfko = boss.GetComponent<ElfkoAttack>();
-        var aim = Off("Aim", typeof(AimLine)).GetComponent<AimLine>();
-        var table = Make("Table", typeof(TestRotate)).transform;
-        Set(elfko, "WideTimingBar", Off("Bar", typeof(LaserParent)).GetComponent<LaserParent>());
-        Set(elfko, "AimLine", aim);
-        Set(elfko, "TrunTable", table.GetComponent<TestRotate>());
-        Set(elfko, "lightObj", Make("Light").transform);
-        Set(elfko, "attacks", new[] { 9, 0, 0 });
-        Set(elfko, "RapidAmount", new[] { 4, 4 });
-        elfko.clips = clips;
-        boss.SetActive(true);
-
+        var elfko = Elfko(9, 0, 0);
+        var table = GameObject.Find("Table").transform;
         RunUntil(() => table.childCount == 4, 12);
-        Assert.Equal(Vector3.zero, boss.transform.position);
+        Assert.Equal(Vector3.zero, elfko.transform.position);
         RunUntil(() => Shots(0).All(b => b.speed == 30), 6);
         Run(0.5f);
         Assert.Equal(0, table.childCount);
         Assert.All(Shots(0), b => Assert.Null(b.transform.parent));
-        Assert.Equal(4, se.Played.Count(c => c == clips[0]));
-        Assert.False(aim.gameObject.activeSelf);
+        Assert.Equal(4, Count(se, clips[0]));
+        Assert.Null(GameObject.Find("Aim"));
 
-        boss.GetComponent<BossBasic>().OnDamaged(0);
+        elfko.GetComponent<BossBasic>().OnDamaged(0);
         Run(5);
-        Assert.Same(Engine_Sprites(boss)[8].sprites[1], boss.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(ds[8].sprites[1], elfko.GetComponent<SpriteRenderer>().sprite);
         Assert.False(elfko.enabled);
-        Assert.False(boss.transform.GetChild(3).gameObject.activeSelf);
+        Assert.False(elfko.transform.GetChild(3).gameObject.activeSelf);
         Assert.Equal(4, Shots(0).Length);
+    }
+
+    [Fact]
+    public void ElfkoFiresThreeWideVolleysUnderTheBarThenAsteroidShrinksTheLightAndDropsMeteors()
+    {
+        var elfko = Elfko(0, 9, 9);
+        var arrows = GameObject.Find("Timing").transform.GetChild(1);
+        var light = GameObject.Find("Light").transform;
+        RunUntil(() => Count(se, clips[1]) == 3, 25);
+        Assert.Equal(new[] { 0f, -0.25f, 0.25f, -0.5f, 0.5f }, arrows.Cast<Transform>().Select(a => (float)Math.Round(a.localPosition.y, 2)));
+
+        RunUntil(() => Count(se, clips[0]) == 1, 15);
+        Assert.Equal(6f, light.localScale.x, 3);
+        RunUntil(() => Shots(2).Length == 4, 5);
+        Assert.Equal(0f, light.localScale.x);
+        Assert.All(Shots(2), m => Assert.InRange(m.transform.position.x, -9, 8));
+        RunUntil(() => Count(se, clips[4]) == 4, 3);
+        Run(1.5f);
+        Assert.Equal(Color.clear, elfko.transform.GetChild(3).GetComponent<SpriteRenderer>().color);
     }
 
     [Fact]
     public void SisterChargesThenThrowsThreeBubbleRingsTheMiddleOneTurningBack()
     {
-        var boss = Boss(Scene(null, null, typeof(TestRotate)), 1, typeof(DirectionSprite), typeof(Sister));
-        var sister = boss.GetComponent<Sister>();
-        var grid = Make("Grid", typeof(Grid));
-        Make("Field").transform.SetParent(grid.transform);
-        Make("Field").transform.SetParent(grid.transform);
-        var sprites = new[] { new Sprite(), new Sprite(), new Sprite() };
-        Set(sister, "SubSR", boss.transform.GetChild(0).GetComponent<SpriteRenderer>());
-        Set(sister, "sprites", sprites);
-        Set(sister, "subModule", boss.GetComponent<ParticleSystem>());
-        Set(sister, "TrunTable", Make("Table").transform);
-        Set(sister, "ElementShield", Off("Shield"));
-        Set(sister, "attacks", new[] { 0, 9, 0, 0, 0 });
-        Set(sister, "bubbleAmount", new[] { 4, 4 });
-        sister.clips = clips;
-        sister.ColorTime = 1;
-        boss.SetActive(true);
-
+        var sister = Sister(0, 9, 0, 0, 0);
         RunUntil(() => se.clip == clips[0], 14);
         Assert.Empty(Shots(2));
         RunUntil(() => Shots(2).Length == 12, 5);
         Assert.Equal(4, Shots(2).Count(b => b.GetComponent<TestRotate>().speed == -0.4f));
-        Assert.Equal(3, se.Played.Count(c => c == clips[3]));
-        boss.GetComponent<BossBasic>().OnDamaged(0);
+        Assert.Equal(3, Count(se, clips[3]));
+        sister.GetComponent<BossBasic>().OnDamaged(0);
+    }
+
+    [Fact]
+    public void SisterMovesWithElementsZeroedLaysThreeBeamsOnTheTurntableAndFadesWhenKilled()
+    {
+        var sister = Sister(9, 0, 0, 0, 0);
+        var mags = sister.GetComponent<Enemy>();
+        var table = GameObject.Find("Table").transform;
+        Run(3);
+        Assert.Equal(new float[4], mags.elementMags);
+        RunUntil(() => table.childCount == 3, 12);
+        Assert.Equal(new float[] { 1, 1, 1, 1 }, mags.elementMags);
+        Assert.All(table.Cast<Transform>(), b => Assert.InRange((b.position - sister.transform.position).magnitude, 1.9f, 2.1f));
+        Assert.Equal(0, sister.transform.position.x, 3);
+        RunUntil(() => se.Played.Contains(clips[2]), 2);
+
+        sister.GetComponent<BossBasic>().OnDamaged(0);
+        Run(2);
+        Assert.True(sister.GetComponent<SpriteRenderer>().color.a < 0.05f);
+        Assert.Equal(3, table.childCount);
+    }
+
+    [Fact]
+    public void SisterCursesFromTheTopWithTwoFieldsInTurnThenBothAtOnceWider()
+    {
+        var sister = Sister(0, 0, 9, 0, 0);
+        var strikes = GameObject.Find("Grid").GetComponentsInChildren<BoxCollider2D>(true);
+        Func<int, bool> on = i => strikes[i].gameObject.activeSelf;
+        RunUntil(() => on(0), 20);
+        Assert.Equal(9, sister.transform.position.y, 0);
+        Assert.False(on(1));
+        RunUntil(() => on(1), 6);
+        Assert.False(on(0));
+        RunUntil(() => on(0), 6);
+        Assert.True(on(1));
+        Assert.All(strikes, b => Assert.Equal(10f, b.size.x));
+        RunUntil(() => !on(0), 4);
+        Assert.All(strikes, b => Assert.Equal(5f, b.size.x));
+        Assert.Equal(2, Count(se, clips[5]));
+        sister.GetComponent<BossBasic>().OnDamaged(0);
+    }
+
+    [Fact]
+    public void SisterSetsSpearsAroundHerAndLaunchesThemInPairsAtTheHero()
+    {
+        var sister = Sister(0, 0, 0, 9, 0);
+        pm.transform.position = new Vector3(3, -4);
+        RunUntil(() => Shots(0).Length == 6, 16);
+        Assert.All(Shots(0), b => Assert.Equal(1.5f, (b.transform.position - sister.transform.position).magnitude, 3));
+        RunUntil(() => se.Played.Contains(clips[4]), 3);
+        var pair = Shots(0).Where(b => b.speed == 15).ToArray();
+        Assert.Equal(2, pair.Length);
+        Assert.All(pair, b => Assert.Equal(1f, Vector3.Dot(b.transform.up, (pm.transform.position - b.transform.position).normalized), 3));
+        RunUntil(() => Shots(0).All(b => b.speed == 15), 4);
+        Assert.Equal(3, Count(se, clips[4]));
+        sister.GetComponent<BossBasic>().OnDamaged(0);
+    }
+
+    [Fact]
+    public void SisterShieldLetsOnlyOriginDamageThroughUntilChargedHitsBreakIt()
+    {
+        var sister = Sister(0, 0, 0, 0, 9);
+        var enemy = sister.GetComponent<Enemy>();
+        var shield = sister.transform.GetChild(1).gameObject;
+        RunUntil(() => shield.activeSelf, 14);
+        enemy.Damage(100, default, 0, 0);
+        enemy.Damage(100, default, 3, 0);
+        Assert.Equal(900, enemy.CurrentHp);
+        var sword = Sword(2);
+        Strike(sword, 2, shield.transform.position);
+        Assert.Equal(new float[] { 0, 0, 0, 1 }, enemy.elementMags);
+        Strike(sword, 0, shield.transform.position);
+        Assert.Equal(new[] { 0.5f, 1.5f, 0.8f, 1f }, enemy.elementMags);
+        sister.GetComponent<BossBasic>().OnDamaged(0);
+        Run(1.1f);
+        Assert.False(shield.activeSelf);
     }
 
     [Fact]
     public void TRexFiresThreeVolleysOfFiveSixAndSevenShots()
     {
-        var pp = Scene(null, null);
-        Make("Flag").tag = "Flag";
-        Make("Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
-        var boss = Boss(pp, 6, typeof(TRex));
-        var trex = boss.GetComponent<TRex>();
-        Set(trex, "mat", new Material((Shader)null));
-        Set(trex, "HeadSprites", new[] { new Sprite(), new Sprite() });
-        Set(trex, "EyeSprites", new[] { new Sprite(), new Sprite() });
-        Set(trex, "attacks", new[] { 0, 0, 9, 0, 0 });
-        trex.clips = clips;
-        boss.SetActive(true);
-
+        TRex(9, 0, 9, 0, 0);
         int[] volleys = new int[3];
         for (int v = 0; v < 3; v++)
         {
-            RunUntil(() => Shots(0).Length > (v == 0 ? 0 : volleys[v - 1]), 10);
+            RunUntil(() => Shots(0).Length > (v == 0 ? 0 : volleys[v - 1]), 12);
             volleys[v] = Shots(0).Length;
         }
         Assert.Equal(new[] { 5, 11, 18 }, volleys);
-        Assert.Equal(3, se.Played.Count(c => c == clips[2]));
+        Assert.Equal(3, Count(se, clips[2]));
+    }
+
+    [Fact]
+    public void TRexWalksToTheHeroRaisesRockColumnsSlidingOutAndBackThenClawDashesAtTheHero()
+    {
+        var trex = TRex(9, 9, 0, 0, 0);
+        Set(trex.GetComponent<Enemy>().EE.GetComponent<PoolParent>(), "isBulletPool", true);
+        pm.transform.position = new Vector3(2, 0);
+        RunUntil(() => Shots(3).Length > 0, 10);
+        Assert.Equal(2, trex.transform.position.x, 1);
+        var rock = Shots(1)[0].transform;
+        var mirror = Shots(3)[0].transform;
+        float x = rock.position.x, slide = 0.4f * Mathf.Pow(1.2f, -3);
+        Assert.Equal(trex.transform.position.x - 2, x, 3);
+        Run(1.2f);
+        Assert.InRange(rock.position.x - x, slide / 2, slide);
+        Assert.InRange(x - mirror.position.x, slide / 2, slide);
+        Assert.True(rock.GetComponent<BoxCollider2D>().enabled);
+        Run(1);
+        Assert.Contains(Shots(1), r => r.transform.position.x > trex.transform.position.x);
+
+        RunUntil(() => trex.GetComponent<Animator>().GetBool("Claw"), 10);
+        Assert.Empty(Shots(1).Concat(Shots(3)));
+        pm.transform.position = new Vector3(-3, 0);
+        Run(3.3f);
+        Assert.Equal(-3, trex.transform.position.x, 0);
+        Assert.Equal(10.46f, trex.transform.position.y, 3);
+        trex.ClawShot(1);
+        Assert.Single(Shots(2));
+        Assert.Contains(clips[3], se.Played);
+    }
+
+    [Fact]
+    public void TRexHowlPausesRockLaserThenTheSweepingBeamBreaksTheRocksInItsPath()
+    {
+        var trex = TRex(9, 0, 0, 9, 0);
+        var howl = trex.transform.GetChild(3).gameObject;
+        var beam = trex.transform.GetChild(5).gameObject;
+        RunUntil(() => Count(se, clips[0]) == 2, 9);
+        Run(1.2f);
+        Assert.True(howl.activeSelf);
+        Assert.Empty(Rocks());
+        RunUntil(() => Rocks().Length > 0, 1);
+        Assert.False(howl.activeSelf);
+        RunUntil(() => beam.activeSelf, 10);
+        var rocks = Rocks();
+        Assert.Equal(16, rocks.Length);
+        Assert.InRange(trex.transform.position.x, 8.5f, 9);
+        RunUntil(() => !beam.activeSelf, 13);
+        Assert.All(rocks.Where(r => r.transform.position.x > -6), r => Assert.False(r.GetComponent<CapsuleCollider2D>().enabled));
+        Assert.All(rocks.Where(r => r.transform.position.x < -6.6f), r => Assert.True(r.GetComponent<CapsuleCollider2D>().enabled));
+    }
+
+    [Fact]
+    public void TRexHoldsRowsOfRocksInItsHandsChargedHitsBreakOneAndTheBeamBreaksTheRest()
+    {
+        var trex = TRex(9, 0, 0, 0, 9);
+        var beam = trex.transform.GetChild(5).gameObject;
+        RunUntil(() => Rocks().Length == 24, 12);
+        Assert.Equal(12, GameObject.Find("Hand0").transform.childCount);
+        var rock = Rocks()[0];
+        var sword = Sword(0);
+        Strike(sword, 0, rock.transform.position);
+        Assert.True(rock.GetComponent<SpriteRenderer>().enabled);
+        Strike(sword, 2, rock.transform.position);
+        Assert.False(rock.GetComponent<SpriteRenderer>().enabled);
+        RunUntil(() => beam.activeSelf, 10);
+        Assert.Equal(23, Rocks().Length);
+        RunUntil(() => Rocks().Length == 0, 6);
+        Assert.Equal(0, GameObject.Find("Hand1").transform.childCount);
     }
 
     (EventMethodCaller, Flowchart) Events()
@@ -225,13 +453,11 @@ public class BossTests : Host
         Assert.True(boss.GetComponent<Animator>().GetBool("Appear"));
 
         var sm = Add<StageManager>();
-        var mat = new Material((Shader)null);
         Set(sm, "PPs", Enumerable.Range(0, 3).Select(i => Add<PoolParent>()).ToArray());
-        Set(Set(Set(sm, "PM", pm), "material", mat), "FloorText", Add<Text>());
+        Set(Set(Set(sm, "PM", pm), "material", new Material((Shader)null)), "FloorText", Add<Text>());
         Set(Set(Set(pm, "animator", pm.gameObject.AddComponent<Animator>()), "BC2", pm.gameObject.AddComponent<BoxCollider2D>()), "rb2", pm.gameObject.AddComponent<Rigidbody2D>());
-        var block = new UnityEvent();
-        block.AddListener(ev.OnKilledBoss);
-        fc.Blocks["KilledForest1Boss"] = block;
+        fc.Blocks["KilledForest1Boss"] = new UnityEvent();
+        fc.Blocks["KilledForest1Boss"].AddListener(ev.OnKilledBoss);
         Run(0.1f);
         sm.OnKilledAllEnemy(true);
         Assert.Equal(0.2f, Time.timeScale);
@@ -266,7 +492,4 @@ public class BossTests : Host
         ev.CheckSkipping(false);
         Assert.True(fc.GetBooleanVariable("Skip"));
     }
-
-    static DirectionSprites[] Engine_Sprites(GameObject boss) =>
-        (DirectionSprites[])typeof(DirectionSprite).GetField("sprites", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(boss.GetComponent<DirectionSprite>());
 }
