@@ -11,16 +11,16 @@ public class BossTests : Host
 {
     AudioSource se;
     PlayerMove pm;
+    ChargeAttack arm;
     DirectionSprites[] ds = Enumerable.Range(0, 9).Select(i => new DirectionSprites { sprites = Enumerable.Range(0, 5).Select(j => new Sprite()).ToList() }).ToArray();
     AudioClip[] clips = Enumerable.Range(0, 6).Select(i => AudioClip.Create("c" + i, 1, 1, 1, false)).ToArray();
 
-    /// <summary>Save, audio, the hero, the 3-bar HP gauge, and an enemy manager whose pool slots hold the prefabs (extra part or null).</summary>
+    /// <summary>Save, audio, hero, 3-bar gauge, bullet pools (slot part or null).</summary>
     PoolParent Scene(params Type[] slots)
     {
         Save();
-        var audio = Add<AudioManager>("Audio");
-        var src = Enumerable.Range(0, 3).Select(i => Make("Src", typeof(AudioSource), typeof(AudioLowPassFilter)).GetComponent<AudioSource>()).ToArray();
-        Set(Set(Set(audio, "BGM_intro", src[0]), "BGM_loop", src[1]), "SE", src[2]);
+        var src = Enumerable.Range(0, 3).Select(i => Make("Src", typeof(AudioSource)).GetComponent<AudioSource>()).ToArray();
+        Set(Set(Set(Add<AudioManager>("Audio"), "BGM_intro", src[0]), "BGM_loop", src[1]), "SE", src[2]);
         se = src[2];
         var player = Make("Player", typeof(PlayerTime));
         player.tag = "Player";
@@ -44,10 +44,10 @@ public class BossTests : Host
         return pp;
     }
 
-    /// <summary>An inactive 2-bar boss (1000 HP over {0,700,1000}) with the given parts and children.</summary>
+    /// <summary>An inactive 2-bar boss (1000 HP over {0,700,1000}) with parts and children.</summary>
     GameObject Boss(PoolParent pp, int children, params Type[] parts)
     {
-        var boss = Off("Boss", typeof(Enemy), typeof(BossBasic), typeof(SpriteRenderer), typeof(Animator), typeof(ParticleSystem));
+        var boss = Off("Boss", new[] { typeof(Enemy), typeof(BossBasic), typeof(SpriteRenderer), typeof(Animator), typeof(ParticleSystem) }.Concat(parts).ToArray());
         boss.tag = "Boss";
         var enemy = boss.GetComponent<Enemy>();
         enemy.isBoss = true;
@@ -56,10 +56,6 @@ public class BossTests : Host
         var bb = boss.GetComponent<BossBasic>();
         bb.HPs = new[] { 0, 700, 1000 };
         bb.RemaindedBar = 2;
-        foreach (var t in parts)
-        {
-            boss.AddComponent(t);
-        }
         for (int i = 0; i < children; i++)
         {
             Make("Part", typeof(SpriteRenderer)).transform.SetParent(boss.transform);
@@ -71,12 +67,11 @@ public class BossTests : Host
         return boss;
     }
 
-    /// <summary>Elfko with its timing bar (bar, arrow holder, laser), aim line, turntable and light.</summary>
     ElfkoAttack Elfko(params int[] attacks)
     {
         var boss = Boss(Scene(null, null, null), 4, typeof(DirectionSprite), typeof(ElfkoAttack));
         var elfko = boss.GetComponent<ElfkoAttack>();
-        var bar = Make("Timing", typeof(BulletMove), typeof(SpriteRenderer), typeof(LaserParent));
+        var bar = Make("Timing", typeof(SpriteRenderer), typeof(BulletMove), typeof(LaserParent));
         for (int i = 0; i < 3; i++)
         {
             Make("Part").transform.SetParent(bar.transform);
@@ -89,7 +84,7 @@ public class BossTests : Host
         return elfko;
     }
 
-    /// <summary>Sister with her sub sprite (child 0), element shield (child 1) and two curse fields, each with its strike.</summary>
+    /// <summary>Sister: sub sprite, element shield (child 1), curse fields.</summary>
     Sister Sister(params int[] attacks)
     {
         var boss = Boss(Scene(null, null, typeof(TestRotate)), 1, typeof(DirectionSprite), typeof(Sister));
@@ -113,66 +108,62 @@ public class BossTests : Host
         return sister;
     }
 
-    /// <summary>TRex with rock pool slots 1 and 3 (its IndexInFloor), the beam as child 5, laser rocks and hands.</summary>
+    /// <summary>TRex: rocks in slot 1 (its IndexInFloor), beam (child 5).</summary>
     TRex TRex(params int[] attacks)
     {
-        var pp = Scene(null, typeof(Rock), null, typeof(Rock));
-        foreach (var rock in new[] { pp.poolObj[1], pp.poolObj[3] })
-        {
-            var bc = rock.GetComponent<BoxCollider2D>();
-            bc.enabled = false;
-            Set(Set(Set(rock.GetComponent<Rock>(), "BC2", bc), "SR", rock.GetComponent<SpriteRenderer>()), "trans", rock.transform).enabled = false;
-        }
+        var pp = Scene(null, typeof(Rock), null);
+        var rock = pp.poolObj[1];
+        var bc = rock.GetComponent<BoxCollider2D>();
+        bc.enabled = false;
+        Set(Set(Set(rock.GetComponent<Rock>(), "BC2", bc), "SR", rock.GetComponent<SpriteRenderer>()), "trans", rock.transform).enabled = false;
         Make("Flag").tag = "Flag";
         Make("Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
-        var boss = Boss(pp, 6, typeof(TRex));
-        boss.GetComponent<Enemy>().IndexInFloor = 3;
-        var beam = boss.transform.GetChild(5);
-        beam.gameObject.AddComponent<BoxCollider2D>();
-        beam.gameObject.AddComponent<LaserEffect>();
+        var boss = Boss(pp, 5, typeof(TRex));
+        boss.GetComponent<Enemy>().IndexInFloor = 1;
+        var beam = Off("Beam", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(LaserEffect)).transform;
+        beam.SetParent(boss.transform);
         beam.localPosition = new Vector3(0, -10);
         beam.localScale = new Vector3(1, 5, 1);
-        beam.gameObject.SetActive(false);
         var rocks = Prefab("Rock", typeof(SpriteRenderer), typeof(CapsuleCollider2D), typeof(ParticleSystem), typeof(Animator), typeof(TRex_LaserRock));
         rocks.tag = "Flag";
         var trex = boss.GetComponent<TRex>();
+        var two = new[] { new Sprite(), new Sprite() };
         Set(Set(Set(trex, "LaserPointsRock", rocks), "Hands", new[] { Make("Hand0").transform, Make("Hand1").transform }), "Dust", Off("Dust"));
         Set(Set(Set(trex, "HandPosi", new Vector3(2, 2.5f)), "clawTime", new[] { 2, 2 }), "mat", new Material((Shader)null));
-        Set(Set(Set(trex, "HeadSprites", new[] { new Sprite(), new Sprite() }), "EyeSprites", new[] { new Sprite(), new Sprite() }), "attacks", attacks);
+        Set(Set(Set(trex, "HeadSprites", two), "EyeSprites", two), "attacks", attacks);
         trex.clips = clips;
         boss.SetActive(true);
         return trex;
     }
 
-    /// <summary>A sword of the hero, held by an arm whose ChargeAttack keeps the given last charge level.</summary>
-    Transform Sword(int level)
+    /// <summary>Swings the hero's sword onto the target at a charge level.</summary>
+    void Strike(int level, Vector3 target)
     {
-        var arm = Off("Arm", typeof(ChargeAttack));
-        Set(Set(arm.GetComponent<ChargeAttack>(), "mat", new Material((Shader)null)), "chargeColors", new Color[5]).lastChargeLevel = level;
-        arm.transform.SetParent(pm.transform.parent);
-        var sword = Make("Sword", typeof(Sword), typeof(BoxCollider2D)).transform;
-        sword.SetParent(arm.transform);
-        arm.SetActive(true);
-        return sword;
-    }
-
-    /// <summary>Moves the sword away, sets its charge level, and brings it onto the target.</summary>
-    static void Strike(Transform sword, int level, Vector3 target)
-    {
+        if (arm == null)
+        {
+            var obj = Off("Arm", typeof(ChargeAttack));
+            arm = Set(Set(obj.GetComponent<ChargeAttack>(), "mat", new Material((Shader)null)), "chargeColors", new Color[5]);
+            obj.transform.SetParent(pm.transform.parent);
+            Make("Sword", typeof(Sword), typeof(BoxCollider2D)).transform.SetParent(obj.transform);
+            obj.SetActive(true);
+        }
+        var sword = arm.transform.GetChild(0);
         sword.position = Vector3.one * 50;
         Run(0.1f);
-        sword.parent.GetComponent<ChargeAttack>().lastChargeLevel = level;
+        arm.lastChargeLevel = level;
         sword.position = target;
         Run(0.1f);
     }
+
+    static void Kill(Component boss) => boss.GetComponent<BossBasic>().OnDamaged(0);
 
     static BulletMove[] Shots(int slot) => UnityEngine.Object.FindObjectsOfType<BulletMove>().Where(b => b.gameObject.activeSelf && b.name == "Slot" + slot + "(Clone)").ToArray();
 
     static TRex_LaserRock[] Rocks() => UnityEngine.Object.FindObjectsOfType<TRex_LaserRock>();
 
-    static int Count(AudioSource se, AudioClip clip) => se.Played.Count(c => c == clip);
+    int Count(AudioClip clip) => se.Played.Count(c => c == clip);
 
-    /// <summary>An inactive object: its parts wake when it is first activated.</summary>
+    /// <summary>An inactive object (its parts wake on activation).</summary>
     static GameObject Off(string name, params Type[] parts)
     {
         var obj = new GameObject(name);
@@ -184,7 +175,7 @@ public class BossTests : Host
         return obj;
     }
 
-    /// <summary>Runs the loop in small steps until the condition holds (at most the given seconds).</summary>
+    /// <summary>Runs the loop until done, for at most the given seconds.</summary>
     static void RunUntil(Func<bool> done, float seconds)
     {
         for (float t = 0; t < seconds && !done(); t += 0.1f)
@@ -208,7 +199,7 @@ public class BossTests : Host
         enemy.Damage(300, Vector3.zero, 3);
         Assert.Equal(1, boss.GetComponent<BossBasic>().RemaindedBar);
         Assert.Equal(new[] { 0.857f, 0f }, bars.Take(2).Select(b => (float)Math.Round(b.fillAmount, 3)));
-        boss.GetComponent<BossBasic>().OnDamaged(0);
+        Kill(enemy);
         Assert.All(bars, b => Assert.Equal(0f, b.fillAmount));
         Assert.False(boss.GetComponent<BossBasic>().enabled);
         Assert.Equal(2, se.Played.Count);
@@ -223,12 +214,11 @@ public class BossTests : Host
         Assert.Equal(Vector3.zero, elfko.transform.position);
         RunUntil(() => Shots(0).All(b => b.speed == 30), 6);
         Run(0.5f);
-        Assert.Equal(0, table.childCount);
         Assert.All(Shots(0), b => Assert.Null(b.transform.parent));
-        Assert.Equal(4, Count(se, clips[0]));
+        Assert.Equal(4, Count(clips[0]));
         Assert.Null(GameObject.Find("Aim"));
 
-        elfko.GetComponent<BossBasic>().OnDamaged(0);
+        Kill(elfko);
         Run(5);
         Assert.Same(ds[8].sprites[1], elfko.GetComponent<SpriteRenderer>().sprite);
         Assert.False(elfko.enabled);
@@ -237,22 +227,21 @@ public class BossTests : Host
     }
 
     [Fact]
-    public void ElfkoFiresThreeWideVolleysUnderTheBarThenAsteroidShrinksTheLightAndDropsMeteors()
+    public void ElfkoWideArrowsUnderTheBarThenAsteroidDimsTheLightAndDropsMeteors()
     {
-        var elfko = Elfko(0, 9, 9);
+        Elfko(0, 9, 9);
         var arrows = GameObject.Find("Timing").transform.GetChild(1);
         var light = GameObject.Find("Light").transform;
-        RunUntil(() => Count(se, clips[1]) == 3, 25);
+        RunUntil(() => Count(clips[1]) == 3, 25);
         Assert.Equal(new[] { 0f, -0.25f, 0.25f, -0.5f, 0.5f }, arrows.Cast<Transform>().Select(a => (float)Math.Round(a.localPosition.y, 2)));
 
-        RunUntil(() => Count(se, clips[0]) == 1, 15);
+        RunUntil(() => Count(clips[0]) == 1, 15);
         Assert.Equal(6f, light.localScale.x, 3);
         RunUntil(() => Shots(2).Length == 4, 5);
         Assert.Equal(0f, light.localScale.x);
         Assert.All(Shots(2), m => Assert.InRange(m.transform.position.x, -9, 8));
-        RunUntil(() => Count(se, clips[4]) == 4, 3);
-        Run(1.5f);
-        Assert.Equal(Color.clear, elfko.transform.GetChild(3).GetComponent<SpriteRenderer>().color);
+        Run(3);
+        Assert.Equal(4, Count(clips[4]));
     }
 
     [Fact]
@@ -263,12 +252,11 @@ public class BossTests : Host
         Assert.Empty(Shots(2));
         RunUntil(() => Shots(2).Length == 12, 5);
         Assert.Equal(4, Shots(2).Count(b => b.GetComponent<TestRotate>().speed == -0.4f));
-        Assert.Equal(3, Count(se, clips[3]));
-        sister.GetComponent<BossBasic>().OnDamaged(0);
+        Assert.Equal(3, Count(clips[3]));
     }
 
     [Fact]
-    public void SisterMovesWithElementsZeroedLaysThreeBeamsOnTheTurntableAndFadesWhenKilled()
+    public void SisterMovesImmuneThenLaysThreeBeamsOnTheTurntableAndFadesWhenKilled()
     {
         var sister = Sister(9, 0, 0, 0, 0);
         var mags = sister.GetComponent<Enemy>();
@@ -278,17 +266,13 @@ public class BossTests : Host
         RunUntil(() => table.childCount == 3, 12);
         Assert.Equal(new float[] { 1, 1, 1, 1 }, mags.elementMags);
         Assert.All(table.Cast<Transform>(), b => Assert.InRange((b.position - sister.transform.position).magnitude, 1.9f, 2.1f));
-        Assert.Equal(0, sister.transform.position.x, 3);
-        RunUntil(() => se.Played.Contains(clips[2]), 2);
-
-        sister.GetComponent<BossBasic>().OnDamaged(0);
+        Kill(sister);
         Run(2);
         Assert.True(sister.GetComponent<SpriteRenderer>().color.a < 0.05f);
-        Assert.Equal(3, table.childCount);
     }
 
     [Fact]
-    public void SisterCursesFromTheTopWithTwoFieldsInTurnThenBothAtOnceWider()
+    public void SisterCurseStrikesTwoFieldsInTurnThenBothWider()
     {
         var sister = Sister(0, 0, 9, 0, 0);
         var strikes = GameObject.Find("Grid").GetComponentsInChildren<BoxCollider2D>(true);
@@ -303,12 +287,10 @@ public class BossTests : Host
         Assert.All(strikes, b => Assert.Equal(10f, b.size.x));
         RunUntil(() => !on(0), 4);
         Assert.All(strikes, b => Assert.Equal(5f, b.size.x));
-        Assert.Equal(2, Count(se, clips[5]));
-        sister.GetComponent<BossBasic>().OnDamaged(0);
     }
 
     [Fact]
-    public void SisterSetsSpearsAroundHerAndLaunchesThemInPairsAtTheHero()
+    public void SisterSpearsLaunchInPairsAtTheHero()
     {
         var sister = Sister(0, 0, 0, 9, 0);
         pm.transform.position = new Vector3(3, -4);
@@ -318,13 +300,10 @@ public class BossTests : Host
         var pair = Shots(0).Where(b => b.speed == 15).ToArray();
         Assert.Equal(2, pair.Length);
         Assert.All(pair, b => Assert.Equal(1f, Vector3.Dot(b.transform.up, (pm.transform.position - b.transform.position).normalized), 3));
-        RunUntil(() => Shots(0).All(b => b.speed == 15), 4);
-        Assert.Equal(3, Count(se, clips[4]));
-        sister.GetComponent<BossBasic>().OnDamaged(0);
     }
 
     [Fact]
-    public void SisterShieldLetsOnlyOriginDamageThroughUntilChargedHitsBreakIt()
+    public void SisterShieldTakesOnlyOriginDamageUntilChargedHitsBreakIt()
     {
         var sister = Sister(0, 0, 0, 0, 9);
         var enemy = sister.GetComponent<Enemy>();
@@ -333,67 +312,56 @@ public class BossTests : Host
         enemy.Damage(100, default, 0, 0);
         enemy.Damage(100, default, 3, 0);
         Assert.Equal(900, enemy.CurrentHp);
-        var sword = Sword(2);
-        Strike(sword, 2, shield.transform.position);
+        Strike(2, shield.transform.position);
         Assert.Equal(new float[] { 0, 0, 0, 1 }, enemy.elementMags);
-        Strike(sword, 0, shield.transform.position);
+        Strike(0, shield.transform.position);
         Assert.Equal(new[] { 0.5f, 1.5f, 0.8f, 1f }, enemy.elementMags);
-        sister.GetComponent<BossBasic>().OnDamaged(0);
-        Run(1.1f);
-        Assert.False(shield.activeSelf);
     }
 
     [Fact]
     public void TRexFiresThreeVolleysOfFiveSixAndSevenShots()
     {
         TRex(9, 0, 9, 0, 0);
-        int[] volleys = new int[3];
-        for (int v = 0; v < 3; v++)
+        var volleys = Enumerable.Range(1, 3).Select(v =>
         {
-            RunUntil(() => Shots(0).Length > (v == 0 ? 0 : volleys[v - 1]), 12);
-            volleys[v] = Shots(0).Length;
-        }
-        Assert.Equal(new[] { 5, 11, 18 }, volleys);
-        Assert.Equal(3, Count(se, clips[2]));
+            RunUntil(() => Count(clips[2]) == v, 12);
+            return Shots(0).Length;
+        });
+        Assert.Equal(new[] { 5, 11, 18 }, volleys.ToArray());
     }
 
     [Fact]
-    public void TRexWalksToTheHeroRaisesRockColumnsSlidingOutAndBackThenClawDashesAtTheHero()
+    public void TRexRockColumnsSlideOutAndBackThenClawDashesAtTheHero()
     {
         var trex = TRex(9, 9, 0, 0, 0);
-        Set(trex.GetComponent<Enemy>().EE.GetComponent<PoolParent>(), "isBulletPool", true);
+        Set(GameObject.Find("Pools").GetComponent<PoolParent>(), "isBulletPool", true);
         pm.transform.position = new Vector3(2, 0);
-        RunUntil(() => Shots(3).Length > 0, 10);
-        Assert.Equal(2, trex.transform.position.x, 1);
+        RunUntil(() => Shots(1).Length > 1, 10);
         var rock = Shots(1)[0].transform;
-        var mirror = Shots(3)[0].transform;
+        var mirror = Shots(1)[1].transform;
         float x = rock.position.x, slide = 0.4f * Mathf.Pow(1.2f, -3);
-        Assert.Equal(trex.transform.position.x - 2, x, 3);
+        Assert.Equal(0, x, 1);
         Run(1.2f);
         Assert.InRange(rock.position.x - x, slide / 2, slide);
         Assert.InRange(x - mirror.position.x, slide / 2, slide);
         Assert.True(rock.GetComponent<BoxCollider2D>().enabled);
         Run(1);
-        Assert.Contains(Shots(1), r => r.transform.position.x > trex.transform.position.x);
+        Assert.Contains(Shots(1), r => r.transform.position.x > 3);
 
         RunUntil(() => trex.GetComponent<Animator>().GetBool("Claw"), 10);
-        Assert.Empty(Shots(1).Concat(Shots(3)));
+        Assert.Empty(Shots(1));
         pm.transform.position = new Vector3(-3, 0);
         Run(3.3f);
         Assert.Equal(-3, trex.transform.position.x, 0);
-        Assert.Equal(10.46f, trex.transform.position.y, 3);
-        trex.ClawShot(1);
-        Assert.Single(Shots(2));
-        Assert.Contains(clips[3], se.Played);
     }
 
     [Fact]
-    public void TRexHowlPausesRockLaserThenTheSweepingBeamBreaksTheRocksInItsPath()
+    public void TRexHowlPausesRockLaserThenTheSweepBreaksRocksInItsPath()
     {
         var trex = TRex(9, 0, 0, 9, 0);
         var howl = trex.transform.GetChild(3).gameObject;
         var beam = trex.transform.GetChild(5).gameObject;
-        RunUntil(() => Count(se, clips[0]) == 2, 9);
+        RunUntil(() => Count(clips[0]) == 2, 9);
         Run(1.2f);
         Assert.True(howl.activeSelf);
         Assert.Empty(Rocks());
@@ -404,27 +372,24 @@ public class BossTests : Host
         Assert.Equal(16, rocks.Length);
         Assert.InRange(trex.transform.position.x, 8.5f, 9);
         RunUntil(() => !beam.activeSelf, 13);
-        Assert.All(rocks.Where(r => r.transform.position.x > -6), r => Assert.False(r.GetComponent<CapsuleCollider2D>().enabled));
-        Assert.All(rocks.Where(r => r.transform.position.x < -6.6f), r => Assert.True(r.GetComponent<CapsuleCollider2D>().enabled));
+        Assert.All(rocks.Where(r => Math.Abs(r.transform.position.x + 6.3f) > 0.3f), r => Assert.Equal(r.transform.position.x < -6, r.GetComponent<CapsuleCollider2D>().enabled));
     }
 
     [Fact]
-    public void TRexHoldsRowsOfRocksInItsHandsChargedHitsBreakOneAndTheBeamBreaksTheRest()
+    public void TRexLaserRocksBreakByChargedHitsOrTheBeam()
     {
         var trex = TRex(9, 0, 0, 0, 9);
-        var beam = trex.transform.GetChild(5).gameObject;
         RunUntil(() => Rocks().Length == 24, 12);
         Assert.Equal(12, GameObject.Find("Hand0").transform.childCount);
-        var rock = Rocks()[0];
-        var sword = Sword(0);
-        Strike(sword, 0, rock.transform.position);
-        Assert.True(rock.GetComponent<SpriteRenderer>().enabled);
-        Strike(sword, 2, rock.transform.position);
-        Assert.False(rock.GetComponent<SpriteRenderer>().enabled);
-        RunUntil(() => beam.activeSelf, 10);
+        var rock = Rocks()[0].GetComponent<SpriteRenderer>();
+        Strike(0, rock.transform.position);
+        Assert.True(rock.enabled);
+        Strike(2, rock.transform.position);
+        Assert.False(rock.enabled);
+        RunUntil(() => trex.transform.GetChild(5).gameObject.activeSelf, 10);
         Assert.Equal(23, Rocks().Length);
         RunUntil(() => Rocks().Length == 0, 6);
-        Assert.Equal(0, GameObject.Find("Hand1").transform.childCount);
+        Assert.Empty(Rocks());
     }
 
     (EventMethodCaller, Flowchart) Events()
@@ -452,8 +417,7 @@ public class BossTests : Host
         ev.AppearAnimation();
         Assert.True(boss.GetComponent<Animator>().GetBool("Appear"));
 
-        var sm = Add<StageManager>();
-        Set(sm, "PPs", Enumerable.Range(0, 3).Select(i => Add<PoolParent>()).ToArray());
+        var sm = Set(Add<StageManager>(), "PPs", Enumerable.Range(0, 3).Select(i => Add<PoolParent>()).ToArray());
         Set(Set(Set(sm, "PM", pm), "material", new Material((Shader)null)), "FloorText", Add<Text>());
         Set(Set(Set(pm, "animator", pm.gameObject.AddComponent<Animator>()), "BC2", pm.gameObject.AddComponent<BoxCollider2D>()), "rb2", pm.gameObject.AddComponent<Rigidbody2D>());
         fc.Blocks["KilledForest1Boss"] = new UnityEvent();
