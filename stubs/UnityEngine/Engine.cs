@@ -399,12 +399,8 @@ namespace UnityEngine
         }
 
         /// <summary>Instantiate: clones the whole hierarchy, then wakes what is active.</summary>
-        internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? pose)
+        internal static Object Clone(Object original, (Vector3 position, Quaternion rotation)? pose)
         {
-            if (original is ScriptableObject asset)
-            {
-                return (Object)Serialization.CopyAsset(asset);
-            }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(GameObject source, GameObject copy)>();
@@ -417,16 +413,12 @@ namespace UnityEngine
                     Serialization.CopyFields(from, (Component)entry.Value, map);
                 }
             }
-            if (parent != null)
-            {
-                root.transform.SetParent(parent, false);
-            }
             if (pose.HasValue)
             {
                 root.transform.position = pose.Value.position;
                 root.transform.rotation = pose.Value.rotation;
             }
-            else if (parent == null)
+            else
             {
                 root.transform.position = source.transform.position;
                 root.transform.rotation = source.transform.rotation;

@@ -95,17 +95,6 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return components.OfType<T>().ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();

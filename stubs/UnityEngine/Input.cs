@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         internal static bool held;
         static bool wasHeld;
-        static bool down;
         static bool up;
 
         public static Vector3 mousePosition { get; internal set; }
@@ -13,11 +12,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button)
         {
             return button == 0 && held;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && down;
         }
 
         /// <summary>True in the frame after the release.</summary>
@@ -28,14 +22,13 @@ namespace UnityEngine
 
         internal static void Advance()
         {
-            down = held && !wasHeld;
             up = !held && wasHeld;
             wasHeld = held;
         }
 
         internal static void Reset()
         {
-            held = wasHeld = down = up = false;
+            held = wasHeld = up = false;
             mousePosition = Vector3.zero;
         }
     }

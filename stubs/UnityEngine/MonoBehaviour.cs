@@ -32,19 +32,9 @@ namespace UnityEngine
             Engine.StopCoroutines(this, c => c.routine == routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutines(this, c => c == routine);
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, c => true);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

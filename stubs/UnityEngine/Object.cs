@@ -69,14 +69,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                Engine.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -88,22 +80,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Engine.Clone(original, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, null);
+            return (T)Engine.Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Engine.Clone(original, null, (position, rotation));
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, (position, rotation));
+            return (T)Engine.Clone(original, (position, rotation));
         }
 
         public static Object FindObjectOfType(Type type)

@@ -50,9 +50,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
 
         public static implicit operator bool(RaycastHit2D hit)
         {
@@ -120,7 +118,7 @@ namespace UnityEngine
                 float t = Enter(collider, origin, dir);
                 if (t >= 0 && t <= distance && t < hit.distance)
                 {
-                    hit = new RaycastHit2D { collider = collider, distance = t, point = origin + dir * t };
+                    hit = new RaycastHit2D { collider = collider, distance = t };
                 }
             }
             return hit.collider == null ? default : hit;

@@ -76,31 +76,6 @@ namespace UnityEngine
             return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : q;
         }
 
-        /// <summary>Shortest rotation that turns direction from onto direction to.</summary>
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 a = from.normalized;
-            Vector3 b = to.normalized;
-            float dot = Vector3.Dot(a, b);
-            if (dot > 0.999999f || a.sqrMagnitude == 0f || b.sqrMagnitude == 0f)
-            {
-                return identity;
-            }
-            if (dot < -0.999999f)
-            {
-                Vector3 axis = Vector3.Cross(a, Vector3.right);
-                if (axis.sqrMagnitude < 1e-6f)
-                {
-                    axis = Vector3.Cross(a, Vector3.up);
-                }
-                axis = axis.normalized;
-                return new Quaternion(axis.x, axis.y, axis.z, 0f);
-            }
-            Vector3 c = Vector3.Cross(a, b);
-            float n = (float)Math.Sqrt(c.sqrMagnitude + (1f + dot) * (1f + dot));
-            return new Quaternion(c.x / n, c.y / n, c.z / n, (1f + dot) / n);
-        }
-
         /// <summary>Turns from toward to by at most maxDegreesDelta degrees.</summary>
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {

@@ -5,13 +5,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static bool fullScreen { get; set; } = true;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset()

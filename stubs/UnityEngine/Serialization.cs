@@ -102,21 +102,6 @@ namespace UnityEngine
             }
         }
 
-        internal static object CopyAsset(ScriptableObject asset)
-        {
-            object copy = NewInstance(asset.GetType());
-            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            foreach (FieldInfo field in Fields(asset.GetType()))
-            {
-                if (TryClone(field.GetValue(asset), map, out object value))
-                {
-                    field.SetValue(copy, value);
-                }
-            }
-            ((Object)copy).name = asset.name + "(Clone)";
-            return copy;
-        }
-
         /// <summary>
         /// A copy of a serialized value: objects of the cloned hierarchy are pointed at their clones,
         /// other objects kept, arrays, lists and serializable objects deep-copied.

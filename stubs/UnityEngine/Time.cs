@@ -7,10 +7,8 @@ namespace UnityEngine
 
         internal static double timeAsDouble { get; private set; }
         public static float time => (float)timeAsDouble;
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime => deltaTime;
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -24,7 +22,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = Engine.FrameTime;
             deltaTime = Engine.FrameTime * scale;
-            unscaledTime += unscaledDeltaTime;
             timeAsDouble += deltaTime;
             AudioSettings.dspTime += unscaledDeltaTime;
         }
@@ -33,7 +30,6 @@ namespace UnityEngine
         {
             scale = 1;
             timeAsDouble = 0;
-            unscaledTime = 0;
             deltaTime = 0;
             unscaledDeltaTime = 0;
             frameCount = 0;

@@ -103,31 +103,9 @@ namespace UnityEngine
             set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
-
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
-
-        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -140,36 +118,11 @@ namespace UnityEngine
             Vector3 scale = lossyScale;
             return new Vector3(Div(local.x, scale.x), Div(local.y, scale.y), Div(local.z, scale.z));
         }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
-        public Transform Find(string name)
-        {
-            return children.Find(child => child.gameObject.name == name);
-        }
     }
 
     /// <summary>A UI transform: a Transform with a size.</summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
             {
                 Engine.SceneLoads.Remove(load);
                 Engine.LoadScene(load.name);
-                load.operation.isDone = true;
             }
         }
     }
@@ -44,7 +43,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0.9f;
     }
 }
