@@ -189,8 +189,10 @@ public class BossTests : Host
     {
         var boss = Boss(Scene(), 0);
         boss.SetActive(true);
-        Run(2);
         var bars = GameObject.FindGameObjectWithTag("HPGauge").GetComponentsInChildren<Image>();
+        Run(1.1f);
+        Assert.True(bars[0].fillAmount == 1 && bars[1].fillAmount < 1);
+        Run(0.9f);
         Assert.Equal(new[] { 1f, 1f, 0f }, bars.Select(b => b.fillAmount));
 
         var enemy = boss.GetComponent<Enemy>();
@@ -428,6 +430,7 @@ public class BossTests : Host
         Run(3);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0f, StageManager.timeScale);
+        Assert.Equal(0f, AudioManager.Instance.Fadespeed);
         Assert.False(pm.canMove);
     }
 
@@ -435,10 +438,11 @@ public class BossTests : Host
     public void StoryProgressGoesToTheFlowchartAndSavesForwardOnly()
     {
         var (ev, fc) = Events();
+        SaveData.gameData.ResetCount = 2;
         ev.SetStoryProgressByFlow(3);
         EventMethodCaller.SetStoryProgress(2);
         ev.AssignStoryProgress();
-        Assert.Equal(3, fc.GetIntegerVariable("StoryProgress"));
+        Assert.Equal((3, 2), (fc.GetIntegerVariable("StoryProgress"), fc.GetIntegerVariable("ResetCount")));
         Assert.Equal(3, JsonUtility.FromJson<GameData>(File.ReadAllText(Path.Combine(SaveFolder, "Savedata.json"))).StoryProgress);
     }
 

@@ -104,6 +104,12 @@ public class EnemyTests : Host
         Assert.Equal("hit", LastSE);
         Assert.True(foe.GetComponent<Animator>().GetBool("Move"));
         Assert.InRange(foe.transform.position.x, 9f, 9.1f);
+
+        PlayerMove.Mags["Mac"] = 1.5f;
+        PlayerMove.Mags["Light"] = 1.25f;
+        foe.Damage(3, Vector3.zero, 1, 0);
+        foe.Damage(7, Vector3.zero, 2, 0);
+        Assert.Equal(22 - 4 - 8, foe.CurrentHp);
     }
 
     [Fact]
@@ -147,11 +153,15 @@ public class EnemyTests : Host
         Assert.False(foe.GetComponent<Animator>().GetBool("Attack"));
         Run(5.1f);
         Assert.True(foe.GetComponent<Animator>().GetBool("Attack"));
+        foe.GetComponent<Animator>().ResetTrigger("Attack");
         attack.Attack();
         Assert.Equal(20, Active("Bullet").Length);
 
         foe.Damage(10, Vector3.zero, 3);
-        Run(6.1f);
+        Run(2.9f);
+        Assert.False(foe.GetComponent<Animator>().GetBool("Attack"));
+        Run(3.2f);
+        Assert.True(foe.GetComponent<Animator>().GetBool("Attack"));
         attack.Attack();
         Assert.Empty(Active("Bullet"));
 

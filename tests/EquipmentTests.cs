@@ -103,10 +103,11 @@ public class EquipmentTests : Host
     public void ClickingASlotShowsItsDetails()
     {
         OpenMenu();
+        SaveData.gameData.StoragePSkills[0].datas[1] = new PSIData(4, 2);
         storage[0].OnClick();
         Assert.Equal("Fire Shot\n<color=#ff3434ff>火属性</color>\n攻撃力  5\n弾数  5\nCT短縮 20%", details.text);
         storage[1].OnClick();
-        Assert.Equal("Knockback Up　Lv.1\n攻撃力増加　+1\n防御力増加　+0", details.text);
+        Assert.Equal("Knockback Up　Lv.1\nDodge　Lv.2\n攻撃力増加　+1\n防御力増加　+0", details.text);
         storage[1].OnClick();
         Assert.Equal("", details.text);
         equip[3].OnClick();
@@ -118,12 +119,16 @@ public class EquipmentTests : Host
     }
 
     [Fact]
-    public void EquippingMovesIntoAnEmptySlotAndSwapsAFullOneThenSaves()
+    public void EquippingSwapsWithAFullSlotOrMovesIntoAnEmptyOneThenSaves()
     {
         OpenMenu();
+        SaveData.gameData.equipingASkills[0] = new ActiveSkillItemData(3, 6, 2, 1);
         storage[0].OnClick();
         equip[0].OnClick();
-        Assert.Equal(0, Saved().equipingASkills[0].asidIndex);
+        Assert.Equal((0, 3), (Saved().equipingASkills[0].asidIndex, Saved().StorageASkills[0].asidIndex));
+        storage[0].OnClick();
+        equip[1].OnClick();
+        Assert.Equal(3, Saved().equipingASkills[1].asidIndex);
         Assert.Empty(Saved().StorageASkills);
 
         equip[3].OnClick();
@@ -131,6 +136,12 @@ public class EquipmentTests : Host
         var saved = Saved();
         Assert.Equal(0, saved.equipingPSkill.datas[0].skillIndex);
         Assert.Equal(10, saved.StoragePSkills[0].datas[0].skillIndex);
+
+        SaveData.gameData.equipingPSkill = new PassiveSkillItemData(0, 0, new PSIData(11, 1));
+        storage[0].OnClick();
+        equip[3].OnClick();
+        Assert.Equal(10, Saved().equipingPSkill.datas[0].skillIndex);
+        Assert.Empty(Saved().StoragePSkills);
     }
 
     [Fact]
@@ -152,10 +163,14 @@ public class EquipmentTests : Host
         OpenMenu();
         equip[3].OnClick();
         em.RemoveESkill();
+        SaveData.gameData.equipingASkills[2] = new ActiveSkillItemData(3, 6, 2, 1);
+        equip[2].OnClick();
+        em.RemoveESkill();
         var saved = Saved();
         Assert.Equal(11, saved.equipingPSkill.datas[0].skillIndex);
         Assert.Equal(10, saved.StoragePSkills[1].datas[0].skillIndex);
-        Assert.Equal(new Vector3(142, -71, 0), remover.GetComponent<RectTransform>().localPosition);
+        Assert.Equal((15, 3), (saved.equipingASkills[2].asidIndex, saved.StorageASkills[1].asidIndex));
+        Assert.Equal(new Vector3(284, -71, 0), remover.GetComponent<RectTransform>().localPosition);
     }
 
     [Fact]
@@ -165,15 +180,22 @@ public class EquipmentTests : Host
         storage[0].OnClick();
         em.Sell();
         Assert.Equal(70, cm.amount);
+        storage[0].OnClick();
+        em.Sell();
         equip[3].OnClick();
         em.Sell();
-        Assert.Equal(80, Saved().Currencies[0]);
+        Assert.Equal(91, Saved().Currencies[0]);
         Assert.Empty(Saved().StorageASkills);
+        Assert.Empty(Saved().StoragePSkills);
         Assert.Equal(11, Saved().equipingPSkill.datas[0].skillIndex);
 
+        SaveData.gameData.equipingASkills[0] = new ActiveSkillItemData(3, 12, 4, 0.5f);
+        equip[0].OnClick();
+        em.Sell();
+        Assert.Equal(15, Saved().equipingASkills[0].asidIndex);
         equip[3].OnClick();
         em.Sell();
-        Assert.Equal(80, cm.amount);
+        Assert.Equal(171, cm.amount);
     }
 
     [Fact]
@@ -204,13 +226,15 @@ public class EquipmentTests : Host
         pp.poolAmount = 3;
         var eqP = Add<Image>();
         var selector = MenuTests.Asleep<SkillSelector>();
-        Set(selector, "icons", Enumerable.Range(0, 4).Select(i => Add<Image>()).ToArray());
+        var icons = Enumerable.Range(0, 4).Select(i => Add<Image>()).ToArray();
+        Set(selector, "icons", icons);
         Set(em, "DSSs", storage.Take(5).ToList());
         Set(em, "EqPSkill", eqP);
         Set(em, "skillSelector", selector);
         var askills = Resources.Load<PlayerActiveSkill>("ASkills").skillList;
         askills[0].BulletObj = Prefab("FireShot");
         askills[3].BulletObj = Prefab("Missile");
+        askills[3].SkillIcon = new Sprite();
         var pskills = Resources.Load<PlayerPassiveSkill>("PSkills").skillList;
         pskills[10].SkillIcon = new Sprite();
         pskills[0].SkillIcon = new Sprite();
@@ -248,6 +272,7 @@ public class EquipmentTests : Host
         Assert.True(pm.canMove);
         Assert.Equal(1, WarpPoint.warpTimeScale);
         Assert.Same(pskills[0].SkillIcon, eqP.sprite);
+        Assert.Same(askills[3].SkillIcon, icons[0].sprite);
         Assert.Equal(1.1f, PlayerMove.Mags["Knock"], 3);
         PlayerMove.Mags["Knock"] = 1;
     }

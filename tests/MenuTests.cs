@@ -184,19 +184,21 @@ public class MenuTests : Host
     [Fact]
     public void LevelUpSpendsCoinsRaisesTheStatAndSavesAgainLater()
     {
-        var (level, cm, values, costs) = LevelUp(50);
+        var (level, cm, values, costs) = LevelUp(100);
         Assert.Equal(new[] { "5", "60" }, values.Select(t => t.text));
         Assert.Equal("40", costs[0].text);
 
         level.OnButton(0);
         Assert.Equal("7", values[0].text);
         Assert.Equal("70", costs[0].text);
-        Assert.Equal(10, Saved().Currencies[0]);
+        Assert.Equal(60, Saved().Currencies[0]);
         Assert.Equal(2, Saved().levels[0]);
+        level.OnButton(1);
+        Assert.Equal(("70", 70, 20), (values[1].text, SaveData.Parameter[1], Saved().Currencies[0]));
 
         File.Delete(Path.Combine(SaveFolder, "Savedata.json"));
         Run(0.6f);
-        Assert.Equal(2, Saved().levels[0]);
+        Assert.Equal(new[] { 2, 2 }, Saved().levels);
     }
 
     [Fact]
@@ -220,21 +222,24 @@ public class MenuTests : Host
         Set(settings, "sliders", sliders);
         Set(settings, "ButtonText", text);
         sliders[0].onValueChanged.AddListener(v => settings.ChangeVolume(0));
+        sliders[1].onValueChanged.AddListener(v => settings.ChangeVolume(1));
+        SaveData.settings.SEVolume = 0.6f;
         settings.gameObject.SetActive(true);
         Run(0.02f);
-        Assert.Equal(1, sliders[0].value);
+        Assert.Equal((1f, 0.6f), (sliders[0].value, sliders[1].value));
         Assert.Equal("On", text.text);
 
         sliders[0].value = 0.3f;
+        sliders[1].value = 0.4f;
         settings.ChangeBool();
-        Assert.Equal(0.3f, audio[0].volume);
+        Assert.Equal((0.3f, 0.4f), (audio[0].volume, audio[2].volume));
         Assert.Equal("Off", text.text);
         string file = Path.Combine(SaveFolder, "Settings.json");
         Run(0.3f);
         Assert.Equal(1, JsonUtility.FromJson<SettingsData>(File.ReadAllText(file)).BGMVolume);
         Run(0.3f);
         var saved = JsonUtility.FromJson<SettingsData>(File.ReadAllText(file));
-        Assert.Equal((0.3f, false), (saved.BGMVolume, saved.StorySkip));
+        Assert.Equal((0.3f, 0.4f, false), (saved.BGMVolume, saved.SEVolume, saved.StorySkip));
 
         SaveData.gameData.StageTutorial = 3;
         settings.ResetTutorial();

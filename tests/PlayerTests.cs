@@ -136,6 +136,8 @@ public class PlayerTests : Host
         root.transform.position = new Vector3(3, 2);
         Restart();
         Assert.Equal(Vector3.zero, root.transform.position);
+        // 0.5 s of the 0.6 s waits out the start delay.
+        Assert.InRange(pm.transform.eulerAngles.z, 28, 40);
         float turned = pm.transform.eulerAngles.z;
         Run(0.25f);
         Assert.InRange(pm.transform.eulerAngles.z - turned, 89.5f, 90.5f);
@@ -258,6 +260,7 @@ public class PlayerTests : Host
         both.datas[1] = new PSIData(3, 1);
         Hero(both);
         Assert.Equal(1.5f, pc.radius, 3);
+        Assert.Equal(1.5f, pc.transform.localScale.x, 3);
         Assert.Equal(0.92f, blade.transform.localScale.x, 3);
 
         SaveData.gameData.equipingPSkill = new PassiveSkillItemData(0, 0, new PSIData(1, 2));

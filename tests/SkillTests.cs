@@ -128,6 +128,13 @@ public class SkillTests : Host
     public void EmptySlotCentreAndCooldownFireNothing()
     {
         Picker(new ActiveSkillItemData(0, 5, 3, 1), new ActiveSkillItemData(15, 0, 0, 1));
+        var pm = player.GetComponentInChildren<PlayerMove>();
+        pm.canMove = false;
+        Pick(-2, 0);
+        pm.canMove = true;
+        pm.motionState = 2;
+        Pick(-2, 0);
+        pm.motionState = 0;
         Pick(0, 2);
         Pick(0.3f, 0);
         Assert.Empty(Active());

@@ -19,6 +19,8 @@ public class StageTests : Host
     Text Floors;
     Image Piece;
     Image Cover;
+    PoolParent Skills;
+    Text Earned;
     Material Mat = new Material((Shader)null);
 
     static T On<T>(GameObject go, params object[] f) where T : Component
@@ -53,7 +55,7 @@ public class StageTests : Host
         Audio();
         Hero = Make("Hero", typeof(CircleCollider2D));
         Hero.tag = "Player";
-        On<EarnedCoinCountor>(Hero, "text", T());
+        On<EarnedCoinCountor>(Hero, "text", Earned = T());
         var m = Child(Hero, "Move", typeof(Animator), typeof(Rigidbody2D));
         PM = On<PlayerMove>(m, "PC", New<ParryCircle>(), "SwordObj", m, "animator", m.GetComponent<Animator>(), "rb2", m.GetComponent<Rigidbody2D>(), "BC2", Hero.AddComponent<BoxCollider2D>());
         var go = new GameObject("Coins") { tag = "CoinPool" };
@@ -92,7 +94,7 @@ public class StageTests : Host
         var events = Make("Events");
         events.tag = "Event";
         FC = Child(events, "Flow", typeof(Flowchart)).GetComponent<Flowchart>();
-        var pps = new[] { New<PoolParent>(), New<PoolParent>(), New<PoolParent>() };
+        var pps = new[] { Skills = New<PoolParent>("poolObj", new[] { Prefab("Skill") }), New<PoolParent>(), New<PoolParent>() };
         SM = On<StageManager>(Make("Stage"), "PPs", pps, "SME", sme, "PM", PM, "EM", EM, "FloorText", Floors = T(), "material", Mat);
         WP = On<WarpPoint>(Make("Warp", typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(ParticleSystem)), "SM", SM, "SME", sme,
             "coverimage", Cover = Make("Cover", typeof(Image)).GetComponent<Image>(), "isTutorial", stage == 0);
@@ -163,15 +165,20 @@ public class StageTests : Host
         bool ran = false;
         FC.Blocks["Forest1"] = new UnityEvent();
         FC.Blocks["Forest1"].AddListener(() => ran = true);
+        KillAll();
+        var shot = Skills.ReturnObj(Vector3.zero, Quaternion.identity);
         StageManager.remainedFloor = 2;
         SM.OnMoveFloor();
         Run(0.95f);
         Assert.Equal(0, Mat.GetFloat("_CircleSize"));
         Assert.Equal(1, StageManager.FloorNumber);
+        Assert.True(shot.activeSelf);
         Run(0.1f);
         Assert.Equal((2, 1, 2), (StageManager.FloorNumber, StageManager.remainedFloor, StageSetter.FloorStrengthIndex));
         Assert.Equal("Floor 2", Floors.text);
         Assert.Equal(5, EE.enemies.Count);
+        Assert.Equal(1, StageManager.timeScale);
+        Assert.False(shot.activeSelf || EM.GetComponent<Button>().interactable);
         Assert.False(ran);
         Run(1.1f);
         Assert.True(ran && !PM.canMove);
@@ -184,13 +191,21 @@ public class StageTests : Host
         Floor(1);
         var list = Resources.Load<EnemyData>("EnemyData").EnemyList;
         Assert.Equal(4, EE.enemies.Count);
-        foreach (var e in EE.enemies.Select(o => o.GetComponent<Enemy>()))
+        var all = Enumerable.Range(0, 40).SelectMany(i =>
+        {
+            EE.OnStageStart();
+            return EE.enemies.Select(o => o.GetComponent<Enemy>()).ToList();
+        }).ToList();
+        foreach (var e in all)
         {
             Assert.Contains(e.index, new[] { 0, 3 });
             Assert.True(Mathf.Abs(e.transform.position.x) >= 2 && Mathf.Abs(e.transform.position.y) >= 2);
             Assert.Equal((int)(list[e.index].HP_Mag * 28), e.CurrentHp);
-            Assert.Equal((list[e.index].coin, list[e.index].canKnockback), (e.coin, e.canKnockBack));
+            Assert.Equal((list[e.index].coin, list[e.index].exp, list[e.index].canKnockback), (e.coin, e.EXP, e.canKnockBack));
+            Assert.Equal(list[e.index].elementMags, e.elementMags);
         }
+        // Weights 3 : 1 over 160 enemies.
+        Assert.InRange(all.Count(e => e.index == 0), 95, 145);
         var old = EE.enemies.ToList();
         EE.OnStageStart();
         Run(0.02f);
@@ -210,6 +225,8 @@ public class StageTests : Host
         Assert.True(Navi.activeSelf);
         Assert.Equal(0, StageManager.timeScale);
         Assert.Equal(1, Piece.color.a);
+        Run(0.02f);
+        Assert.InRange(Mat.GetFloat("_WhiteAlpha"), 0.9f, 1);
     }
 
     [Fact]
@@ -218,7 +235,11 @@ public class StageTests : Host
         Floor(1);
         Assert.Equal(new Vector2(9, 9), Vector2.Scale(WP.transform.position, WP.transform.position) / 9);
         KillAll();
+        var arrow = Navi.GetComponent<SpriteRenderer>();
         Navi.GetComponent<WarpNavi>().UpdateMethod();
+        Assert.InRange(arrow.color.a, 0.01f, 0.1f);
+        for (int i = 0; i < 30; i++) Navi.GetComponent<WarpNavi>().UpdateMethod();
+        Assert.Equal(1, arrow.color.a, 3);
         var w = WP.transform.position;
         Assert.Equal(1, Mathf.Cos((Mathf.Atan2(-w.y, -w.x) * Mathf.Rad2Deg + 45 - Navi.transform.eulerAngles.z) * Mathf.Deg2Rad), 3);
         Hero.transform.position = WP.transform.position;
@@ -253,6 +274,8 @@ public class StageTests : Host
         Floor(0);
         KillAll();
         Assert.Equal(Active<Coin>(), Active<CatchPlayer>());
+        Run(0.3f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>().SelectMany(a => a.Played), c => c.name.StartsWith("tutorial"));
         Hero.transform.position = WP.transform.position;
         Run(0.5f);
         Assert.InRange(Cover.color.a, 0.4f, 0.6f);
@@ -324,7 +347,7 @@ public class StageTests : Host
         Run(0.25f);
         Assert.Equal(0, Hero.GetComponent<EarnedCoinCountor>().earnedCoin);
         Run(3f);
-        Assert.Equal(138, Hero.GetComponent<EarnedCoinCountor>().earnedCoin);
+        Assert.Equal((138, "138"), (Hero.GetComponent<EarnedCoinCountor>().earnedCoin, Earned.text));
         Assert.Equal(0, Active<Coin>());
     }
 

@@ -90,6 +90,11 @@ public class TitleSaveAudioTests : Host
         SaveData.gameData.StoryProgress = 1;
         Title(Add<Image>(), new Sprite());
         Run(0.1f);
+        SaveData.gameData.StoryProgress = 3;
+        var image = Add<Image>();
+        Title(image, new Sprite());
+        Run(0.1f);
+        Assert.Null(image.sprite);
         Assert.Equal(new[] { "Opening", "Tutorial" }, Engine.LoadedScenes);
     }
 
