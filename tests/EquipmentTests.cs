@@ -90,10 +90,12 @@ public class EquipmentTests : Host
     [Fact]
     public void OpeningTheMenuShowsTheOpenSlotsFilledFromTheSave()
     {
+        var active = Resources.Load<PlayerActiveSkill>("ASkills").skillList[0].SkillIcon = new Sprite();
+        var passive = Resources.Load<PlayerPassiveSkill>("PSkills").skillList[0].SkillIcon = new Sprite();
         OpenMenu(2);
         Assert.False(storage[7].gameObject.activeSelf);
         Assert.Equal(new[] { frames[1], frames[2], frames[0] }, storage.Take(3).Select(s => s.transform.parent.GetComponent<Image>().sprite));
-        Assert.Same(none, Icon(storage[2]).sprite);
+        Assert.Equal(new[] { active, passive, none }, storage.Take(3).Select(s => Icon(s).sprite));
         Assert.Equal(new[] { true, true, false }, storage.Take(3).Select(s => Icon(s).raycastTarget));
         Assert.Equal(new Vector3(0, -71, 0), remover.GetComponent<RectTransform>().localPosition);
         Assert.Equal(new Vector3(0, -213, 0), adder.GetComponent<RectTransform>().localPosition);
@@ -155,6 +157,11 @@ public class EquipmentTests : Host
         Assert.Equal(new Color(0, 0, 0, 0.42f), equip[3].GetComponent<Image>().color);
         equip[0].OnClick();
         Assert.Equal(0, SaveData.gameData.equipingASkills[0].asidIndex);
+
+        storage[0].OnClick();
+        equip[0].OnClick();
+        Assert.StartsWith("Fire Shot", details.text);
+        Assert.Equal((10, 0), (SaveData.gameData.equipingPSkill.datas[0].skillIndex, SaveData.gameData.StoragePSkills[0].datas[0].skillIndex));
     }
 
     [Fact]

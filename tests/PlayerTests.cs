@@ -228,6 +228,14 @@ public class PlayerTests : Host
         flag.tag = "Flag";
         Run(F);
         Assert.True(anim.GetBool("Attack"));
+
+        anim.ResetTrigger("Attack");
+        Object.Destroy(flag);
+        pm.penetratableEnemyNum = 1;
+        Foe(blade.transform.position).tag = "Boss";
+        Run(F);
+        Assert.True(anim.GetBool("Attack"));
+        Assert.Equal(1, pm.penetratableEnemyNum);
     }
 
     [Fact]

@@ -152,6 +152,7 @@ public class StageTests : Host
         Assert.Equal(info.NormalBGM[0], au[0].Played.Single());
         Assert.True(au[0].GetComponent<AudioLowPassFilter>().enabled);
         ss.StartBossBGM();
+        Assert.Equal(-2, AudioManager.Instance.Fadespeed);
         Run(0.6f);
         Assert.NotEqual(info.BossBGM[1], au[1].clip);
         Run(0.15f);
