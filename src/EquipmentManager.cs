@@ -155,7 +155,7 @@ public class EquipmentManager : MonoBehaviour
     {
         DSSs.Add(newSS);
         // A slot added after a reset reuses the existing image entry at the same position.
-        if( DSSs.Count < DSSImages.Count){
+        if( DSSs.Count <= DSSImages.Count){
             DSSImages[DSSs.Count-1] = newSS.transform.GetChild(0).GetComponent<Image>();
         }else{
             DSSImages.Add(newSS.transform.GetChild(0).GetComponent<Image>());
