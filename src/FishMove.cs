@@ -169,7 +169,7 @@ public class FishMove : MonoBehaviour,IEnemyAction
             float angle2 = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg + 90;
 
             //30度くらい?
-            if (Mathf.Abs(angle2 - 90 * mag) <= 30 && direction.sqrMagnitude < 50)
+            if (Mathf.Abs(Mathf.DeltaAngle(angle2, 90 * mag)) <= 30 && direction.sqrMagnitude < 50)
             {
                 StartAttackMode();
             }

@@ -254,6 +254,25 @@ public class EnemyTests : Host
     }
 
     [Fact]
+    public void FishSeesTheHeroOnlyAheadWithinItsConeEitherWay()
+    {
+        World(7);
+        foreach (int mag in new[] { -1, 1 })
+        {
+            foreach ((float x, float y, bool sees) in new[] { (4f, 1f, true), (4f, -1f, true), (-4f, 1f, false), (4f, 3f, false) })
+            {
+                FishMove fish = Fish(out _, out _);
+                Run(0.02f);
+                Set(fish, "mag", mag);
+                Hero.transform.position = fish.transform.position + new Vector3(x * mag, y);
+                fish.StartSearchMode();
+                Run(0.02f);
+                Assert.Equal(sees, fish.GetComponent<Animator>().GetBool("Rotate"));
+            }
+        }
+    }
+
+    [Fact]
     public void FishSwimsASineAndWrapsAround()
     {
         World(7);

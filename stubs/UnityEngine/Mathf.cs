@@ -34,6 +34,9 @@ namespace UnityEngine
         /// <summary>Wraps t into 0..length.</summary>
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 
+        /// <summary>The shortest signed turn from current to target, in -180..180 degrees.</summary>
+        public static float DeltaAngle(float current, float target) => Repeat(target - current + 180f, 360f) - 180f;
+
         /// <summary>Goes 0 to length and back as t rises.</summary>
         public static float PingPong(float t, float length)
         {
