@@ -130,16 +130,14 @@ public  class PoolParent:MonoBehaviour
         }
 
         // A new object keeps the active state of its prefab; it is not switched on here.
-        GameObject obj = CreateNewobj(listIndex,objNumber);
-        obj.transform.position = position;
-        obj.transform.rotation = rotation;
-        return obj;
+        return CreateNewobj(listIndex, objNumber, position, rotation);
 
     }
 
-    GameObject CreateNewobj(int listIndex, int objNumber = -1)
+    GameObject CreateNewobj(int listIndex, int objNumber = -1, Vector3? position = null, Quaternion? rotation = null)
     {
-        GameObject obj = Instantiate(poolObj[listIndex]);
+        // A new object is made at the asked place, so its OnEnable already runs there.
+        GameObject obj = Instantiate(poolObj[listIndex], position ?? poolObj[listIndex].transform.position, rotation ?? poolObj[listIndex].transform.rotation);
         poolLists[listIndex].Add(obj);
 
         if (isBulletPool)

@@ -115,7 +115,7 @@ public class BossTests : Host
         var rock = pp.poolObj[1];
         var bc = rock.GetComponent<BoxCollider2D>();
         bc.enabled = false;
-        Set(Set(Set(rock.GetComponent<Rock>(), "BC2", bc), "SR", rock.GetComponent<SpriteRenderer>()), "trans", rock.transform).enabled = false;
+        Set(Set(Set(rock.GetComponent<Rock>(), "BC2", bc), "SR", rock.GetComponent<SpriteRenderer>()), "trans", rock.transform);
         Make("Flag").tag = "Flag";
         Make("Camera", typeof(Camera), typeof(Animator)).tag = "MainCamera";
         var boss = Boss(pp, 5, typeof(TRex));
@@ -336,19 +336,27 @@ public class BossTests : Host
     public void TRexRockColumnsSlideOutAndBackThenClawDashesAtTheHero()
     {
         var trex = TRex(9, 9, 0, 0, 0);
-        Set(GameObject.Find("Pools").GetComponent<PoolParent>(), "isBulletPool", true);
+        var pp = GameObject.Find("Pools").GetComponent<PoolParent>();
+        Set(pp, "isBulletPool", true);
+        pp.poolObj[1].transform.position = new Vector3(-6, 0);
+        pp.InitialInstantiate(1, 10);
         pm.transform.position = new Vector3(2, 0);
-        RunUntil(() => Shots(1).Length > 1, 10);
-        var rock = Shots(1)[0].transform;
-        var mirror = Shots(1)[1].transform;
-        float x = rock.position.x, slide = 0.4f * Mathf.Pow(1.2f, -3);
-        Assert.Equal(0, x, 1);
-        Run(1.2f);
-        Assert.InRange(rock.position.x - x, slide / 2, slide);
-        Assert.InRange(x - mirror.position.x, slide / 2, slide);
-        Assert.True(rock.GetComponent<BoxCollider2D>().enabled);
-        Run(1);
-        Assert.Contains(Shots(1), r => r.transform.position.x > 3);
+        RunUntil(() => Shots(1).Length > 0, 10);
+        float at = trex.transform.position.x;
+        int slid = 0;
+        // 36 rocks from a slot of 10: reused and new ones alike slide 0.4 × size off their column.
+        for (int f = 0; f < 600 && Shots(1).Length > 0; f++)
+        {
+            Run(0.01f);
+            foreach (Rock rock in Shots(1).Select(b => b.GetComponent<Rock>()))
+            {
+                float x = rock.transform.position.x, column = at + (x < at ? -2 : 2);
+                bool kept = rock.GetComponent<BoxCollider2D>().enabled;
+                slid += kept ? 1 : 0;
+                Assert.InRange((x - column) / (0.4f * rock.mag), kept ? 0.9f : -0.001f, 1.001f);
+            }
+        }
+        Assert.NotEqual(0, slid);
 
         RunUntil(() => trex.GetComponent<Animator>().GetBool("Claw"), 10);
         Assert.Empty(Shots(1));
