@@ -125,6 +125,18 @@ public class SkillTests : Host
     }
 
     [Fact]
+    public void EachSkillPlaysItsOwnClipFromTheData()
+    {
+        Picker(new ActiveSkillItemData(6, 5, 3, 1), new ActiveSkillItemData(0, 5, 3, 1));
+        var skills = Resources.Load<PlayerActiveSkill>("ASkills").skillList;
+        var clips = new[] { skills[6].clip, skills[0].clip };
+        Pick(-2, 0);
+        Pick(0, 2);
+        Assert.All(clips, Assert.NotNull);
+        Assert.Equal(clips, se.Played.Where(clips.Contains));
+    }
+
+    [Fact]
     public void EmptySlotCentreAndCooldownFireNothing()
     {
         Picker(new ActiveSkillItemData(0, 5, 3, 1), new ActiveSkillItemData(15, 0, 0, 1));
