@@ -232,11 +232,20 @@ public class BossTests : Host
     public void ElfkoWideArrowsUnderTheBarThenAsteroidDimsTheLightAndDropsMeteors()
     {
         Elfko(0, 9, 9);
+        Set(GameObject.Find("Pools").GetComponent<PoolParent>(), "isBulletPool", true);
         var arrows = GameObject.Find("Timing").transform.GetChild(1);
         var light = GameObject.Find("Light").transform;
-        RunUntil(() => Count(clips[1]) == 3, 25);
-        Assert.Equal(new[] { 0f, -0.25f, 0.25f, -0.5f, 0.5f }, arrows.Cast<Transform>().Select(a => (float)Math.Round(a.localPosition.y, 2)));
-
+        // Each strike of a Wide shows only its own volley's arrows: 1, then 2, then 2.
+        void Wide(int strikes)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                RunUntil(() => Count(clips[1]) == strikes + i + 1, 25);
+                Assert.Equal(i == 0 ? new[] { 0f } : new[] { -0.25f * i, 0.25f * i }, arrows.Cast<Transform>().Where(a => a.gameObject.activeSelf).Select(a => (float)Math.Round(a.localPosition.y, 2)).OrderBy(y => y));
+            }
+        }
+        Wide(0);
+        int pooled = arrows.childCount;
         RunUntil(() => Count(clips[0]) == 1, 15);
         Assert.Equal(6f, light.localScale.x, 3);
         RunUntil(() => Shots(2).Length == 4, 5);
@@ -244,6 +253,8 @@ public class BossTests : Host
         Assert.All(Shots(2), m => Assert.InRange(m.transform.position.x, -9, 8));
         Run(3);
         Assert.Equal(4, Count(clips[4]));
+        Wide(3);
+        Assert.Equal(pooled, arrows.childCount);
     }
 
     [Fact]
