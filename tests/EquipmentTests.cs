@@ -106,14 +106,11 @@ public class EquipmentTests : Host
     {
         var active = Resources.Load<PlayerActiveSkill>("ASkills").skillList[0].SkillIcon = new Sprite();
         var passive = Resources.Load<PlayerPassiveSkill>("PSkills").skillList[0].SkillIcon = new Sprite();
-        Build(true).SetActive(true);
+        OpenMenu(1);
         for (int i = 0; i < 4; i++)
         {
             SaveData.gameData.StorageASkills.Add(new ActiveSkillItemData(0, 5, 5, 1));
         }
-        SaveData.gameData.ESlotOpened = 1;
-        Run(0.02f);
-        menu.OnOpenMenu();
         menu.OnCloseMenu();
         menu.OnOpenMenu();
         Assert.Equal(new[] { active, active, active, active, active, passive }, storage.Take(6).Select(s => Icon(s).sprite));
