@@ -43,7 +43,7 @@ public class CrossFireBase : MonoBehaviour
         yield return new WaitForSeconds(timeInterval);
 
         var flagArray = new bool[] {true, true, true, true};
-        int a = 0;
+        int a = 1;
         
 
         while (flagArray[0] || flagArray[1] || flagArray[2] || flagArray[3])

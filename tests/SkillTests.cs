@@ -256,7 +256,8 @@ public class SkillTests : Host
         Assert.Single(Active());
         Run(1f);
         var at = Active().Select(b => b.transform.position).ToList();
-        Assert.Equal(25, at.Count);
+        Assert.Equal(21, at.Count);
+        Assert.Single(at, p => p == Vector3.zero);
         Assert.Equal((9.5f, -9.5f), (at.Max(p => p.x), at.Min(p => p.y)));
         Assert.True(cross == null);
     }
