@@ -112,11 +112,13 @@ public class PlayerTime : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores 15% of max HP, capped at maxTime; max 100 adds 15.
+    /// Restores 15% of max HP, capped at maxTime; max 100 adds 15. The integer counter is raised
+    /// with it.
     /// </summary>
     public void OnDestroyedAll()
     {
         currentFloatTime = Mathf.Clamp(currentFloatTime + maxTime * 0.15f, 0, maxTime);
+        currentTime = Mathf.CeilToInt(currentFloatTime);
         WarpNavi.SetActive(true);
     }
 

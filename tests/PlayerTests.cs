@@ -325,6 +325,9 @@ public class PlayerTests : Host
         Assert.Equal(before + 0.15f - F / 60, bar.fillAmount, 4);
         Assert.True(anim.GetBool("Avoid"));
         Assert.True(navi.activeSelf);
+        pt.Damage(48);
+        Run(F);
+        Assert.True(pm.canMove);
 
         pt.Damage(100);
         Run(F);

@@ -21,6 +21,8 @@ namespace UnityEngine
 
         public static float Abs(float f) => Math.Abs(f);
 
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+
         public static float Min(float a, float b) => a < b ? a : b;
 
         public static float Max(float a, float b) => a > b ? a : b;
