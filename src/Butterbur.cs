@@ -73,6 +73,7 @@ public class Butterbur : MonoBehaviour, IEnemyAction
                 List<GameObject> enemyList = EE.enemies;
                 
                 targetEnemy = null;
+                targetHPRatio = 1;
 
                 foreach(var thisenemy in enemyList)
                 {

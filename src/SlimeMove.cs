@@ -61,13 +61,14 @@ public class SlimeMove : MonoBehaviour
         }
 
         if(posi.y < -floorRange.y + 2){
-            Lolumn = new Vector2(0, 180);
+            // Beside the left edge, the floor's up half starts at 360 in the wrapped range.
+            Lolumn = new Vector2(isRow ? 360 : 0, 180);
         }else if (posi.y > floorRange.y - 2){
             isRow = false;
             Lolumn = new Vector2(180, 360);
         }
 
-        // Left edge plus bottom edge gives max(270,0)..450, keeping the wrapped range that min()
+        // Left edge plus bottom edge gives max(270,360)..450, keeping the wrapped range that min()
         // would cut to 180.
         if (isRow){
             return new Vector2(Mathf.Max(Row.x, Lolumn.x), Row.y);

@@ -135,12 +135,15 @@ public class EnemyTests : Host
         var left = Add<SlimeMove>();
         left.floorRange = new Vector2(9, 9);
         left.transform.position = new Vector3(-8, 0);
+        var corner = Enumerable.Range(0, 10).Select(_ => Add<SlimeMove>()).ToList();
+        corner.ForEach(s => (s.floorRange, s.transform.position) = (new Vector2(9, 9), new Vector3(-8, -8)));
         Run(0.02f);
         foe.GetComponent<NormalEnemyAttack>().Attack();
         Run(0.5f);
 
         Assert.True((new Vector3(0, -2.5f) - Assert.Single(Active("Bullet")).transform.position).magnitude < 0.1f);
         Assert.True(left.transform.position.x >= -8);
+        Assert.All(corner, s => Assert.True(s.transform.position.x >= -8 && s.transform.position.y >= -8));
     }
 
     [Fact]
@@ -313,6 +316,18 @@ public class EnemyTests : Host
         Run(0.5f);
         Assert.Equal(at, bur.GetComponentInChildren<HealEffect>().transform.position);
 
+        bur.GetComponent<Butterbur>().Teleport();
+        attack.Attack();
+        Assert.Equal(20, slimes[0].CurrentHp);
+
+        // A target that dies before the heal leaves no stale bar for the next scan.
+        (slimes[0].CurrentHp, slimes[1].CurrentHp) = (15, 8);
+        Hold(bur);
+        bur.GetComponent<Butterbur>().Teleport();
+        UnityEngine.Object.Destroy(slimes[1].gameObject);
+        Run(0.02f);
+        attack.Attack();
+        Hold(bur);
         bur.GetComponent<Butterbur>().Teleport();
         attack.Attack();
         Assert.Equal(20, slimes[0].CurrentHp);
