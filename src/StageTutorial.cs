@@ -90,8 +90,8 @@ public class StageTutorial : MonoBehaviour
             {
                 TTB.HideBox();
                 // Watching the enemy count starts again only after a box hides, which holds the
-                // next step back.
-                observeEnemyAmount = true;
+                // next step back, and only for an odd step; even steps wait for a stage start.
+                observeEnemyAmount = CurrentTutorial % 2 == 1;
             }
         }
     }

@@ -312,6 +312,8 @@ public class StageTests : Host
         Assert.Equal("a", text.text);
         Run(0.3f);
         Assert.Equal("b", text.text);
+        Run(10.3f);
+        Assert.Equal(("b", 2), (text.text, SaveData.gameData.StageTutorial));
         SM.Initialize();
         Assert.Equal("c", text.text);
         Run(10.2f);
