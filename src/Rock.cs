@@ -42,6 +42,8 @@ public class Rock : MonoBehaviour,IBulletOption
         else if (!BC2.enabled && time < waitTime + SprintTime + KeepTime)
         {
             BC2.enabled = true;
+            SR.size = new Vector2(1.25f, 2);
+            trans.position = new Vector3(0.4f * mag, 0) + startPosi;
         }
 
         if (time > waitTime + SprintTime + KeepTime && time <= waitTime + SprintTime * 2 + KeepTime)
@@ -58,6 +60,7 @@ public class Rock : MonoBehaviour,IBulletOption
         if (time > waitTime + SprintTime * 2 + KeepTime)
         {
             SR.size = new Vector2(1.25f, 0);
+            BC2.enabled = false;
             gameObject.SetActive(false);
         }
     }
