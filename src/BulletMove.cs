@@ -38,8 +38,9 @@ public class BulletMove : MonoBehaviour
         // The first enable comes before Start has fetched the colliders, so Start does the first
         // Initialize and later enables redo it.
         if (!isFinishedStart) return;
-        // Turns the sprite back on after HitEffect hid it on a pooled bullet.
+        // Turns the sprite back on and clears the hit timer after HitEffect on a pooled bullet.
         SR.enabled = true;
+        afterHit = 0;
         Initialize();
     }
     void Start()
@@ -117,7 +118,7 @@ public class BulletMove : MonoBehaviour
         if (!enabled || !gameObject.activeInHierarchy) return;
 
         trans.localPosition += trans.up * speed * Time.deltaTime;
-        life -= Time.deltaTime * Time.timeScale;
+        life -= Time.deltaTime;
         if (life <= 0)
         {
             Disable();

@@ -18,13 +18,13 @@ public class HealEffect : MonoBehaviour
         if (target == null)
         {
             Disactivate();
+            return;
         }
 
-        // Still runs after a null target has been handled above, so target must be non-null here.
         trans.position = target.position;
-        // Multiplying deltaTime by timeScale makes the life run out faster than real time when
+        // deltaTime already follows timeScale, so the life runs out faster than real time when
         // timeScale is above 1.
-        time -= Time.deltaTime * Time.timeScale;
+        time -= Time.deltaTime;
 
         if (time < 0)
         {
