@@ -63,8 +63,7 @@ public class DialogBox : MonoBehaviour {
             // half-second time range takes 0.25 s.
             time += sizeSpeed * Time.unscaledDeltaTime * 2;
 
-            EaseCalc.EaseInOut(time * 2);
-            back.localScale = Vector3.one * time * 2;
+            back.localScale = Vector3.one * EaseCalc.EaseInOut(time * 2);
 
             if (time > 0.5f)
             { back.localScale = Vector3.one; sizeSpeed = 0; }

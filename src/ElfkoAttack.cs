@@ -146,6 +146,7 @@ public class ElfkoAttack : MonoBehaviour
                 {
                     Debug.Log("StopCoroutine");
                     StopCoroutine(circleEnum);
+                    isProccesingCircle3 = false;
                     circleEnum = null;
                     circleEnum = Circle3();
                     AimLine.gameObject.SetActive(false);
@@ -527,7 +528,7 @@ public class ElfkoAttack : MonoBehaviour
         module.rateOverTime = 0;
 
 
-        animator.SetBool("Power", true);
+        animator.SetBool("Power", false);
 
         yield return new WaitForSeconds(1.5f);
 

@@ -17,7 +17,7 @@ public class ProbabilityRandom
 
         foreach (var itm in pool)
         {
-            if (random < itm.y)
+            if (random <= itm.y)
             {
                 return (int)itm.x;
             }

@@ -69,6 +69,7 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour
         }
         else if (Instance == this)
         {
+            DontDestroyOnLoad(gameObject);
             return true;
         }
 
