@@ -11,7 +11,7 @@ public class BulletMove : MonoBehaviour
     public float speed;
     public int ATK;
     public int Element;       // For Skill bullet
-    #region Fliaggs
+    #region Flags
     public bool isBasicBullet;
     public bool isPlayers;
     public bool isPenetrating;    // Penetrable and bounced by trial enemy.

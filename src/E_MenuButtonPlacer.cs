@@ -21,12 +21,12 @@ public class E_MenuButtonPlacer : MonoBehaviour {
     }
 
 	public void Place() {
-        bool index;
+        bool isShown;
         if(isRemover)
-            index = CurrentIndex < SaveData.gameData.ESlotOpened + 5;
+            isShown = CurrentIndex < SaveData.gameData.ESlotOpened + 5;
         else
-            index = CurrentIndex < 10;
-        if (index) {
+            isShown = CurrentIndex < 10;
+        if (isShown) {
             // Five columns 142 apart centred on zero, e.g. index 7 lies at x 0, y -213.
             float x = (CurrentIndex % 5 - 2) * 142;
             float y = CurrentIndex / 5 * -142 - 71;

@@ -50,18 +50,18 @@ public class EventMethodCaller : MonoBehaviour {
     public void CheckSkipping(bool startEvent)
     {
         Flowchart fc = GetComponent<Flowchart>();
-        // b means the stage is already cleared; c means this stage is the one in progress and this
-        // floor has been reached before.
-        bool b = StageSetter.StageNumber < SaveData.gameData.StageProgress.x;
-        bool c = StageSetter.StageNumber == SaveData.gameData.StageProgress.x
+        // floorReached means this stage is the one in progress and this floor has been reached
+        // before.
+        bool stageCleared = StageSetter.StageNumber < SaveData.gameData.StageProgress.x;
+        bool floorReached = StageSetter.StageNumber == SaveData.gameData.StageProgress.x
             && !(StageManager.FloorNumber - 1 > SaveData.gameData.StageProgress.y);
         // Start events may skip on either case, while other events skip only on cleared stages and
         // otherwise clear the flag.
         if (startEvent) {
-            if(SaveData.settings.StorySkip && (b || c))
+            if(SaveData.settings.StorySkip && (stageCleared || floorReached))
                 fc.SetBooleanVariable("Skip", true);
         }else {
-            if (SaveData.settings.StorySkip && b)
+            if (SaveData.settings.StorySkip && stageCleared)
                 fc.SetBooleanVariable("Skip", true);
             else
                 fc.SetBooleanVariable("Skip", false);

@@ -75,11 +75,11 @@ public class LaserParent : MonoBehaviour,IBulletOption {
     /// <summary>
     /// True shows the warning and hides the entity; false does the reverse.
     /// </summary>
-    void ChangeEnable(bool hoge)
+    void ChangeEnable(bool showWarning)
     {
-        entity.gameObject.SetActive(!hoge);
-        SRs[0].enabled = hoge;
+        entity.gameObject.SetActive(!showWarning);
+        SRs[0].enabled = showWarning;
         if (SRs[1] != null)
-            SRs[1].enabled = hoge;
+            SRs[1].enabled = showWarning;
     }
 }

@@ -42,7 +42,7 @@ public class ParryCircle : MonoBehaviour
 
     public void Parry()
     {
-        bool flag = false;
+        bool parried = false;
 
         if(CT <= 0 && radius > 0)
         {
@@ -52,11 +52,11 @@ public class ParryCircle : MonoBehaviour
                 if (hitObj.GetComponent<BulletMove>() != null && !hitObj.GetComponent<BulletMove>().isPlayers)
                 {
                     hitObj.gameObject.SetActive(false);
-                    flag = true;
+                    parried = true;
                 }
             }
 
-            if (flag)
+            if (parried)
             {
                 SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(clip);
                 // The cooldown starts only when at least one enemy bullet was removed.

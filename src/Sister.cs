@@ -106,27 +106,27 @@ public class Sister : MonoBehaviour
 
     int LottelyAttackPattern()
     {
-        List<int> AvailableEnemeys = new List<int>();
+        List<int> AvailableAttacks = new List<int>();
         for (int i = 0; i < attacks.Length; i++)
         {
             // An attack is a candidate when the remaining bar count is at or below its threshold,
             // it is not the one just used, and it has not been spent this cycle.
             if (BB.RemaindedBar <= attacks[i] && lastAttack != i && enumerators[i] != null)
             {
-                AvailableEnemeys.Add(i);
+                AvailableAttacks.Add(i);
             }
         }
         int returning;
         // When nothing qualifies the pool is refilled and the draw repeats; this relies on a reset
         // always yielding a candidate other than lastAttack.
-        if (AvailableEnemeys.Count == 0)
+        if (AvailableAttacks.Count == 0)
         {
             ResetEnumerators();
             returning = LottelyAttackPattern();
         }
         else
         {
-            returning = AvailableEnemeys[Random.Range(0, AvailableEnemeys.Count)];
+            returning = AvailableAttacks[Random.Range(0, AvailableAttacks.Count)];
             lastAttack = returning;
         }
 

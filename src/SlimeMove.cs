@@ -49,7 +49,7 @@ public class SlimeMove : MonoBehaviour
     Vector2 WallDodge(Vector2 posi)
     {
         Vector2 Row = new Vector2(0, 360);
-        Vector2 Lolumn = new Vector2(0, 360);
+        Vector2 Column = new Vector2(0, 360);
 
         bool isRow = false;
 
@@ -62,18 +62,18 @@ public class SlimeMove : MonoBehaviour
 
         if(posi.y < -floorRange.y + 2){
             // Beside the left edge, the floor's up half starts at 360 in the wrapped range.
-            Lolumn = new Vector2(isRow ? 360 : 0, 180);
+            Column = new Vector2(isRow ? 360 : 0, 180);
         }else if (posi.y > floorRange.y - 2){
             isRow = false;
-            Lolumn = new Vector2(180, 360);
+            Column = new Vector2(180, 360);
         }
 
         // Left edge plus bottom edge gives max(270,360)..450, keeping the wrapped range that min()
         // would cut to 180.
         if (isRow){
-            return new Vector2(Mathf.Max(Row.x, Lolumn.x), Row.y);
+            return new Vector2(Mathf.Max(Row.x, Column.x), Row.y);
         }
 
-        return new Vector2(Mathf.Max(Row.x, Lolumn.x), Mathf.Min(Row.y,Lolumn.y));
+        return new Vector2(Mathf.Max(Row.x, Column.x), Mathf.Min(Row.y,Column.y));
     }
 }

@@ -25,8 +25,8 @@ public class StageSelectCanvas : MonoBehaviour
     /// Both arrays are indexed by stage: the starting FloorNumber and remainedFloor given to
     /// StageManager.
     /// </summary>
-    int[] StageNumbers = new int[] { 0, 1, 4, 8, 12, 18, 24,32,1};
-    int[] MaxStageNumbers = new int[] { 0, 5, 5, 5, 10, 10, 10,3,34 };
+    int[] StartFloorNumbers = new int[] { 0, 1, 4, 8, 12, 18, 24,32,1};
+    int[] FloorAmounts = new int[] { 0, 5, 5, 5, 10, 10, 10,3,34 };
 
 
     [SerializeField] Text[] flavorTexts;
@@ -134,8 +134,8 @@ public class StageSelectCanvas : MonoBehaviour
         images[NowIndex].GetComponent<Button>().interactable = false;
 
         // These statics are read by StageManager and StageSetter in the next scene.
-        StageManager.FloorNumber = StageNumbers[StageIndex];
-        StageManager.remainedFloor = MaxStageNumbers[StageIndex];
+        StageManager.FloorNumber = StartFloorNumbers[StageIndex];
+        StageManager.remainedFloor = FloorAmounts[StageIndex];
         StageSetter.StageNumber = StageIndex;
 
         AudioManager.Instance.PlayCommonSE(0);

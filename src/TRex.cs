@@ -90,7 +90,7 @@ public class TRex : MonoBehaviour
     int LottelyAttackPattern()
     {
         List<int> can = new List<int>();
-        int retry;
+        int lottery;
         var RB = BB.RemaindedBar;
         for (int n = 0; n < attacks.Length; n++)
         {
@@ -104,15 +104,15 @@ public class TRex : MonoBehaviour
         if (can.Count == 0)
         {
             ResetEnumerators();
-            retry = LottelyAttackPattern();
-            return retry;
+            lottery = LottelyAttackPattern();
+            return lottery;
 
         }
         else
         {
-            retry = can[Random.Range(0, can.Count)];
-            lastAttack = retry;
-            return retry;
+            lottery = can[Random.Range(0, can.Count)];
+            lastAttack = lottery;
+            return lottery;
         }
     }
 

@@ -17,7 +17,7 @@ public class TipsSetter : MonoBehaviour
         List<int> lists = new List<int>(10);
         List<TipsTexts> tipsLists = Resources.Load<D_TipsTexts>("D_TipsTexts").Sheet1;
 
-        int num = 0;
+        int tipIndex = 0;
         if(tipsProgress >= MaxProgress)
         {
             int currentStage = StageSetter.StageNumber;
@@ -29,14 +29,14 @@ public class TipsSetter : MonoBehaviour
                 }
             }
             // Throws an error if no tip matches, because lists is empty.
-            num = lists[Random.Range(0, lists.Count)];
+            tipIndex = lists[Random.Range(0, lists.Count)];
         }
         else
         {
-            num = tipsProgress;
+            tipIndex = tipsProgress;
         }
 
-        titleBox.text = "Tips : " + tipsLists[num].title;
-        textBox.text = tipsLists[num].text;
+        titleBox.text = "Tips : " + tipsLists[tipIndex].title;
+        textBox.text = tipsLists[tipIndex].text;
     }
 }
