@@ -82,7 +82,7 @@ public class Butterbur : MonoBehaviour, IEnemyAction
                     Enemy EM = thisenemy.GetComponent<Enemy>();
                     if (EM == enemy) continue;
 
-                    float hpRatio = (float)EM.CurrentHp / (float)EE.ReturnMaxHP(EM.IndexInFloor);
+                    float hpRatio = (float)EM.CurrentHp / EE.ReturnMaxHP(EM.IndexInFloor);
 
                     // Skips allies at full health or at zero HP and below.
                     if(hpRatio < targetHPRatio && hpRatio > 0)

@@ -389,10 +389,8 @@ public class EquipmentManager : MonoBehaviour
                 return;
             }   
 
-            int tmp = selectedDskill;
-
-            ActiveSkillItemData newAsid = asid[tmp];
-            asid[tmp] = SaveData.gameData.equipingASkills[selectedEskill];
+            ActiveSkillItemData newAsid = asid[selectedDskill];
+            asid[selectedDskill] = SaveData.gameData.equipingASkills[selectedEskill];
             
             SaveData.gameData.equipingASkills[selectedEskill] = newAsid;
 
@@ -414,10 +412,10 @@ public class EquipmentManager : MonoBehaviour
                 return;
             }
 
-            int tmp = selectedDskill - asid.Count;
+            int selectedPSkill = selectedDskill - asid.Count;
 
-            PassiveSkillItemData newPsid = psid[tmp];
-            psid[tmp] = SaveData.gameData.equipingPSkill;
+            PassiveSkillItemData newPsid = psid[selectedPSkill];
+            psid[selectedPSkill] = SaveData.gameData.equipingPSkill;
             
             SaveData.gameData.equipingPSkill = newPsid;
         }

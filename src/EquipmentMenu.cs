@@ -69,8 +69,6 @@ public class EquipmentMenu : MonoBehaviour
     public void OnCloseMenu()
     {
         didOnClosedMenu = true;
-        List<ActiveSkillItemData> ASkils = new List<ActiveSkillItemData>();
-        List<PassiveSkillItemData> PSkils = new List<PassiveSkillItemData>();
     }
 
     public void OnSlotAdderButton()

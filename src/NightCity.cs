@@ -70,7 +70,7 @@ public class NightCity : MonoBehaviour
         // shrinking radius are hidden.
         if (4 / 3f <= time && time < 1.5333333f)
         {
-            transform.localScale = Vector3.one * (-5 * time + (23 / 3f)) * maxSize; ;
+            transform.localScale = Vector3.one * (-5 * time + (23 / 3f)) * maxSize;
             for (int i = 0; i < bullets.Count; i++)
             {
                 if (bullets[i].activeSelf && distances[i] > transform.localScale.x * 6.7f)

@@ -41,9 +41,7 @@ public class ResultCurrencyEffect:MonoBehaviour
             penaltyText.text = "<color=#E8AA37ff><size=24>BossBonus</size>\n×1.2</color>";
         }
 
-            string text = (earnedAmount).ToString();
-
-        earnedText.text = text;
+        earnedText.text = earnedAmount.ToString();
         totalText.text = totalAmount.ToString();
 
         initialEA = earnedAmount;

@@ -25,12 +25,11 @@ public class Shell : MonoBehaviour,IEnemyAction
         if (!nowDamagedAtackking)
         {
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(Resources.Load<EnemyData>("EnemyData").EnemyList[enemy.index].clips[0]);
-            Transform transform = this.transform;
             for (int i = 0; i < 20; i++)
             {
                 // Twenty shots spaced 20 degrees apart cover the full circle, each jittered by a
                 // whole-number offset from -9 to 8 so the ring is never exactly even.
-                float rotz = UnityEngine.Random.Range(-9, 9) + 20 * i;
+                float rotz = Random.Range(-9, 9) + 20 * i;
                 PP.ReturnObj(transform.position, Quaternion.Euler(0, 0, rotz), BulletIndex, 8);
             }
         }

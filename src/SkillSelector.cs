@@ -128,22 +128,22 @@ public class SkillSelector : MonoBehaviour
 
         currentCoolTime[index] = coolTime[index];
 
-        switch ((int)ASD[index].angleMode)
+        switch (ASD[index].angleMode)
         {
             //生成
-            case (int)ActiveSkillData.BulletAngleMode.DirectionParent:
+            case ActiveSkillData.BulletAngleMode.DirectionParent:
                 SummonParentObj(ASD[index]);
                 break;
             //間隔一定
-            case (int)ActiveSkillData.BulletAngleMode.FixedAngle:
+            case ActiveSkillData.BulletAngleMode.FixedAngle:
                 FixedAngle(ASD[index]);
                 break;
             //角度一定
-            case (int)ActiveSkillData.BulletAngleMode.FixedRange:
+            case ActiveSkillData.BulletAngleMode.FixedRange:
                 FixedRange(ASD[index]);
                 break;
             //ランダム
-            case (int)ActiveSkillData.BulletAngleMode.RandomShot:
+            case ActiveSkillData.BulletAngleMode.RandomShot:
                 RandomShot(ASD[index]);
                 break;
 

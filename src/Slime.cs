@@ -12,9 +12,8 @@ public class Slime : MonoBehaviour,IEnemyAction
         player = GameObject.FindGameObjectWithTag("Player");
         PP = GameObject.FindGameObjectWithTag("EnemyEmitter").GetComponent<PoolParent>();
         enemy = GetComponent<Enemy>();
-        int num = enemy.IndexInFloor;
         // The bullet pool slot depends on this enemy's index within the floor.
-        poolIndex = PP.GetComponent<EnemyBulletPool>().ReturnEnemyBulletIndex(num,0);
+        poolIndex = PP.GetComponent<EnemyBulletPool>().ReturnEnemyBulletIndex(enemy.IndexInFloor,0);
     }
 
     public void EAttack()

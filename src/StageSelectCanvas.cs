@@ -147,7 +147,7 @@ public class StageSelectCanvas : MonoBehaviour
         else
         StartCoroutine(ShowTutorial(2));
 
-        var info = Resources.Load<StageInfos>(("StageInfos")).infos[StageIndex];
+        var info = Resources.Load<StageInfos>("StageInfos").infos[StageIndex];
 
         flavorTexts[0].text = info.name;
         flavorTexts[1].text = info.flavorText;

@@ -320,7 +320,7 @@ public class TRex : MonoBehaviour
         while (time < 1f)
         {
             time += 0.01f;
-            trans.position = new Vector3((float)laserstart * time, FixedY);
+            trans.position = new Vector3(laserstart * time, FixedY);
             yield return WfS;
         }
         yield return new WaitForSeconds(0.5f);
@@ -332,7 +332,7 @@ public class TRex : MonoBehaviour
         while (time < 2.5f)
         {
             time += 0.02f;
-            trans.position = new Vector3((float)laserstart / -4f * time, FixedY);
+            trans.position = new Vector3(laserstart / -4f * time, FixedY);
             yield return WfS;
         }
         EndLaser();

@@ -49,7 +49,7 @@ public class WarpPoint : MonoBehaviour
 
     private void CheckFloor()
     {
-        var progress = (Vector2)SaveData.gameData.StageProgress;
+        var progress = SaveData.gameData.StageProgress;
         var floor = StageManager.remainedFloor;
 
         // The last floor hides the warp. A remainedFloor of 6, or a floor past saved progress on
