@@ -97,7 +97,7 @@ public class PlayerMove : MonoBehaviour
         CA.ResetRotatedAngle();
         trans.root.position = Vector2.zero;
         trans.rotation = Quaternion.Euler(Vector3.zero);
-        motionState = 0;
+        motionState = MotionState.Slow;
         // Input waits until sinceStart reaches 1: 1.5 s normally, 0.5 s on the first floors.
         sinceStart = -0.5f;
         VecKeeper = Vector2.zero;
@@ -147,18 +147,18 @@ public class PlayerMove : MonoBehaviour
         if (Input.GetMouseButtonUp(0) && motionState != 3)
         {
 
-            if (motionState == 0)
+            if (motionState == MotionState.Slow)
             {
                 BC2.enabled = true;
                 motionState = 1;
             }
-            else if (motionState == 2)
+            else if (motionState == DashState.burst)
             {
                 StopMoving();
             }
         }
 
-        if (motionState == 0)
+        if (motionState == MotionState.Slow)
         {
             if (Input.GetMouseButton(0))
             {
@@ -203,7 +203,7 @@ public class PlayerMove : MonoBehaviour
             TR.startColor = chargeTrailColor[lastChargeLevel+1];
             TR.endColor = chargeTrailColor[lastChargeLevel];
 
-            motionState = 2;
+            motionState = DashState.burst;
             SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(clip);
         }
 
@@ -227,7 +227,7 @@ public class PlayerMove : MonoBehaviour
         BC2.enabled = false;
         rb2.velocity = Vector2.zero;
         // State 3 is kept so stopping never reenables input.
-        if(motionState != 3)motionState = 0;
+        if(motionState != 3)motionState = MotionState.Slow;
         penetratableEnemyNum = 0;
     }
 

@@ -15,7 +15,7 @@ public class SkillCanvas : MonoBehaviour
     {
         // Holding counts only while the player is idle and able to move; any interruption resets
         // the timer.
-        if (Input.GetMouseButton(0) && PM.motionState == 0 && PM.canMove)
+        if (Input.GetMouseButton(0) && PM.motionState == PlayerMove.MotionState.Slow && PM.canMove)
         {
             longtapTime += Time.deltaTime;
 
