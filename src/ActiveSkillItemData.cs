@@ -11,9 +11,6 @@ public class ActiveSkillItemData {
     public int Bullet;
     public float CT_Mag;
 
-    /// <summary>
-    /// Only the index field is renamed; the other arguments map one to one onto same-named fields.
-    /// </summary>
     public ActiveSkillItemData(int index, int ATK, int Bullet, float CT_Mag)
     {
         asidIndex = index;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Only holds a reference. Nothing shown here reads it.
+/// The player that a dropped item homes on (DropThingMove); PoolParent and EnemyManager set it.
 /// </summary>
 public class CatchPlayer : MonoBehaviour
 {

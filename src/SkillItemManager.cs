@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Declares no members.
-/// </summary>
 public class SkillItemManager : MonoBehaviour
 {
 }
